@@ -1,0 +1,21 @@
+namespace CalraNix.PlayerPal
+{
+    public class ContextCacheKeys
+    {
+        public static string SettingsKey
+        {
+            get
+            {
+                return "SettingsKey";
+            }
+        }
+
+        public static string ErrorInfoKey
+        {
+            get
+            {
+                return "ErrorInfoKey";
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using System.Web;
+
+public interface ISettingsFactory
+{
+	ISettings GetSettings(HttpContext context);
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using CalraNix.PlayerPal.Skinning;
+using PlayerPalPlugin.RemoteAccess;
+
+
+namespace CalraNix.PlayerPal.Skinning.Widgets
+{
+	public class NextButton : ImageButton
+	{
+		public NextButton()
+		{
+		}
+
+		/// <summary>
+		/// Stored in view state so the skin-relative path survives postbacks; empty when unset.
+		/// </summary>
+		public string SkinImageUrl 
+		{
+			get {
+				if (ViewState["SkinImageUrl"] != null)
+				{
+					return (string)ViewState["SkinImageUrl"];
+				}
+				else
+				{
+					return String.Empty;
+				}
+			}
+			set {
+				ViewState["SkinImageUrl"] = value;
+			}
+		}
+		override protected void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			// Resolved on every load because the user's skin can change between requests.
+			ImageUrl = PlayerPalUser.Settings.Skin.ResolveUrl(Page, SkinImageUrl);
+
+		}
+
+      
+		override protected void OnClick(ImageClickEventArgs e)
+		{
+			base.OnClick(e);
+			// Skips to the next track on the shared remote player.
+			RemotePlayer.Instance.Controls.Next();
+		}
+	}
+}

@@ -1,0 +1,55 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+
+
+
+namespace CalraNix.PlayerPal
+{
+	/// <summary>
+	/// Displays the album art for a particular track.
+	/// </summary>
+	public class i : BasePage
+	{
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			WriteTrackArtToResponse();
+		}
+
+		private void WriteTrackArtToResponse()
+		{
+			throw new NotImplementedException("i.aspx has been retired.");
+		}
+
+		private System.Drawing.Image GetImage (String path)
+		{
+			System.Drawing.Image img = System.Drawing.Image.FromFile(path, true); 
+			return img;
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}
