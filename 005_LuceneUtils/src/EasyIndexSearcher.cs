@@ -74,9 +74,8 @@ namespace LuceneUtils {
         public string[] Fields {
             get {
                 if (_Fields == null) {
-                    // MaxDoc() counts document slots, so on an empty index it returns zero and
-                    // this test does not fire; Doc(0) below is then reached.
-                    if (MaxDoc() < 0) {
+                    // MaxDoc() counts document slots, so an empty index returns zero.
+                    if (MaxDoc() <= 0) {
                         throw new Exception("The search index contains no documents and as a result no fields.");
                     }
                     // Field names come only from the first document; fields present only in later

@@ -145,8 +145,7 @@ namespace LuceneUtils {
         /// Escapes double quotes.
         /// </summary>
         private static string EscapeQuotes(string searchText) {
-            // Writes two backslashes before the quote, so a quote becomes \\" and not \".
-            return searchText.Replace("\"", "\\\\\"");
+            return searchText.Replace("\"", "\\\"");
         }
 
         private static string EscapeColon(string searchText) {

@@ -62,20 +62,18 @@ namespace LuceneUtils {
 
 
         private string RemoveEscapes(string queryString) {
-            // The pattern is passed to Regex exactly as written, slashes and the trailing "g"
-            // included; .NET reads them as literal characters, not as delimiters or flags.
-            Regex regex = new Regex(@"/\./g");
+            Regex regex = new Regex(@"\\.");
             return regex.Replace(queryString, "");
         }
 
         private bool CheckAllowedCharacters(string queryString) {
-            string pattern = @"/[\^a-zA-Z0-9_+\-:.()\""*?&|!{}\[\]\^~\\@#/$%'= ]/";
+            string pattern = @"[^a-zA-Z0-9_+\-:.()\""*?&|!{}\[\]\^~\\@#/$%'= ]";
             // The check fails when the pattern matches, so a match here rejects the query.
             return !ContainsMatch(pattern, queryString);
         }
 
         private bool CheckAsterisk(string queryString) {
-            string pattern = @"/^[\*]*$|[\s]\*|^\*[^\s]/";
+            string pattern = @"^[\*]*$|[\s]\*|^\*[^\s]";
             return !ContainsMatch(pattern, queryString);
         }
 
@@ -99,9 +97,9 @@ namespace LuceneUtils {
 
         private bool CheckAmpersands(string queryString) {
             // "a&&b&&c" is legal query
-            string pattern = @"/[&]{2}/";
+            string pattern = @"[&]{2}";
             if (ContainsMatch(pattern, queryString)) {
-                pattern = @"/^([a-zA-Z0-9_+\-:.()\""*?&|!{}\[\]\^~\\@#/$%'=]+( && )?[a-zA-Z0-9_+\-:.()\""*?|!{}\[\]\^~\\@#/$%'=]+[ ]*)+$/";
+                pattern = @"^([a-zA-Z0-9_+\-:.()\""*?&|!{}\[\]\^~\\@#/$%'=]+( && )?[a-zA-Z0-9_+\-:.()\""*?|!{}\[\]\^~\\@#/$%'=]+[ ]*)+$";
                 if (!ContainsMatch(pattern, queryString)) return false;
             }
             return true;
@@ -112,7 +110,7 @@ namespace LuceneUtils {
         /// </summary>
         private bool CheckCaret(string queryString) {
             // Regxp of caret not followed by any number
-            string pattern = @"/[^\\]\^([^\s]*[^0-9.]+)|[^\\]\^$/";
+            string pattern = @"[^\\]\^([^\s]*[^0-9.]+)|[^\\]\^$";
             return !ContainsMatch(pattern, queryString);
         }
 
@@ -121,7 +119,7 @@ namespace LuceneUtils {
         /// </summary>
         private bool CheckSquiggle(string queryString) {
             // Regexp of squiggle not followed by a number anywhere in the string 
-            string pattern = @"/[^\\]~[^\s]*[^0-9\s]+/";
+            string pattern = @"[^\\]~[^\s]*[^0-9\s]+";
             return !ContainsMatch(pattern, queryString);
         }
 
@@ -130,15 +128,15 @@ namespace LuceneUtils {
         /// </summary>
         private bool CheckExclamationMark(string queryString) {
             // From highlighter QueryTermExtractor.GetTerms, query can have one "!" only
-            string pattern = @"/^[^!]*$|^([a-zA-Z0-9_+\-:.()\""*?&|!{}\[\]\^~\\@#/$%'=]+( ! )?[a-zA-Z0-9_+\-:.()\""*?&|!{}\[\]\^~\\@#/$%'=]+[ ]*)+$/";
-            return !ContainsMatch(pattern, queryString);
+            string pattern = @"^[^!]*$|^([a-zA-Z0-9_+\-:.()\""*?&|!{}\[\]\^~\\@#/$%'=]+( ! )?[a-zA-Z0-9_+\-:.()\""*?&|!{}\[\]\^~\\@#/$%'=]+[ ]*)+$";
+            return ContainsMatch(pattern, queryString);
         }
 
         /// <summary>
         /// Checks to make sure a question mark is used correctly.
         /// </summary>
         private bool CheckQuestionMark(string queryString) {
-            string pattern = @"/^(\?)|([^a-zA-Z0-9_+\-:.()\""*?&|!{}\[\]\^~\\@#/$%'=]\?+)/";
+            string pattern = @"^(\?)|([^a-zA-Z0-9_+\-:.()\""*?&|!{}\[\]\^~\\@#/$%'=]\?+)";
             return !ContainsMatch(pattern, queryString);
         }
 
@@ -149,8 +147,8 @@ namespace LuceneUtils {
             bool hasOpenParentheses = false;
             bool hasEndingParentheses = false;
 
-            string openRegExp = @"/[(]/g";
-            string endingRegExp = @"/[)]/g";
+            string openRegExp = @"[(]";
+            string endingRegExp = @"[)]";
 
             // Check to see if there are opened or closed parentheses in the query
             if (ContainsMatch(openRegExp, queryString)) {
@@ -161,8 +159,8 @@ namespace LuceneUtils {
                 hasEndingParentheses = true;
             }
 
-            string openParen = Match(openRegExp, queryString);
-            string closeParen = Match(endingRegExp, queryString);
+            int openParen = Regex.Matches(queryString, openRegExp).Count;
+            int closeParen = Regex.Matches(queryString, endingRegExp).Count;
 
             // If query has parentheses anywhere in string
             if (hasOpenParentheses || hasEndingParentheses) {
@@ -171,17 +169,15 @@ namespace LuceneUtils {
                     return false;
                 }
 
-                // Match returns the text of the first match only, so each length is at most one
-                // character; this compares whether each kind appears at all, not how many times.
-                int totalMatchCount = openParen.Length + closeParen.Length;
+                int totalMatchCount = openParen + closeParen;
                 // If sum(opened parenthesis + closed parenthesis) is odd number
                 // If the parenthesis is not evenly distributed
-                if ((totalMatchCount % 2 > 0) || (openParen.Length != closeParen.Length)) {
+                if ((totalMatchCount % 2 > 0) || (openParen != closeParen)) {
                     return false;
                 }
 
                 // If open + close parenthesis are right next to each other "()"
-                return !ContainsMatch(@"/\(\)/", queryString);
+                return !ContainsMatch(@"\(\)", queryString);
             }
             return true;
         }
@@ -199,7 +195,7 @@ namespace LuceneUtils {
         /// Checks that plus/minus operators are formatted correctly
         /// </summary>
         private bool CheckPlusMinus(string queryString) {
-            string pattern = @"/^[^\n+\-]*$|^([+-]?[a-zA-Z0-9_:.()\""*?&|!{}\[\]\^~\\@#/$%'=]+[ ]?)+$/";
+            string pattern = @"^[^\n+\-]*$|^([+-]?[a-zA-Z0-9_:.()\""*?&|!{}\[\]\^~\\@#/$%'=]+[ ]?)+$";
             // The result is not inverted here: the query fails when the pattern finds no match.
             return ContainsMatch(pattern, queryString);
         }
@@ -208,13 +204,13 @@ namespace LuceneUtils {
         /// Checks that AND/OR/NOT operators are formatted correctly
         /// </summary>
         private bool CheckANDORNOT(string queryString) {
-            string pattern = @"/AND|OR|NOT/";
+            string pattern = @"AND|OR|NOT";
             if (ContainsMatch(pattern, queryString)) {
-                pattern = @"/^([a-zA-Z0-9_+\-:.()\""*?&|!{}\[\]\^~\\@/#$%'=]+" + @"\s*((AND )|(OR )|(AND NOT )|(NOT ))?" + @"[a-zA-Z0-9_+\-:.()\""*?&|!{}\[\]\^~\\@/#$%'=]+" + @"[ ]*)+$/";
+                pattern = @"^([a-zA-Z0-9_+\-:.()\""*?&|!{}\[\]\^~\\@/#$%'=]+" + @"\s*((AND )|(OR )|(AND NOT )|(NOT ))?" + @"[a-zA-Z0-9_+\-:.()\""*?&|!{}\[\]\^~\\@/#$%'=]+" + @"[ ]*)+$";
                 if (!ContainsMatch(pattern, queryString)) return false;
                 // An operator at the start or end of the query is rejected, e.g. "AND x" or "x
                 // OR".
-                pattern = @"/^((AND )|(OR )|(AND NOT )|(NOT ))|((AND)|(OR)|(AND NOT )|(NOT))[ ]*$/";
+                pattern = @"^((AND )|(OR )|(AND NOT )|(NOT ))|((AND)|(OR)|(AND NOT )|(NOT))[ ]*$";
                 if (ContainsMatch(pattern, queryString)) return false;
             }
             return true;
@@ -223,12 +219,12 @@ namespace LuceneUtils {
 
         private bool CheckQuotes(string queryString) {
             int counted = 0;
-            if (ContainsMatch(@"/\""/g", queryString, out counted)) {
+            if (ContainsMatch(@"\""", queryString, out counted)) {
                 // check balanced left and right quotes
                 if (counted % 2 > 0) {
                     return false;
                 }
-                if (ContainsMatch("/\"/", queryString)) {
+                if (ContainsMatch("\"\"", queryString)) {
                     return false;
                 }
             }
@@ -241,7 +237,7 @@ namespace LuceneUtils {
         /// </summary>
         private bool CheckColon(string queryString) {
             // Regxp of colon with nothing on the left, nothing on the right, or whitespace on either side
-            string pattern = @"/[^\\\s]:[\s]|[^\\\s]:$|[\s][^\\]?:|^[^\\\s]?:/";
+            string pattern = @"[^\\\s]:[\s]|[^\\\s]:$|[\s][^\\]?:|^[^\\\s]?:";
             return !ContainsMatch(pattern, queryString);
         }
     }

@@ -21,5 +21,9 @@ namespace PlayerPalPlugin
 		/// Last marks the end of the range rather than a real state.
 		/// </summary>
 		Last = 12,
+		// Names that the iTunes plugin returns for the same states.
+		FastForward = ScanForward,
+		Rewind = ScanReverse,
+		Other = Undefined,
 	}
 }

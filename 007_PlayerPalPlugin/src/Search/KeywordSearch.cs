@@ -6,6 +6,7 @@ namespace PlayerPalPlugin.Search
     /// Immutable description of an exact-term search, naming a document type, a field and the value
     /// to match.
     /// </summary>
+    [Serializable]
     public class KeywordSearch
     {
         private readonly string _value;

@@ -84,9 +84,19 @@ namespace PlayerPalPlugin.Search
 	public enum IndexingStatus
 	{
 		Idle,
-		Indexing
+		Indexing,
+		// Names that the plugin, the tray menu and the site read for the same two states.
+		Unknown = Idle,
+		NotBuilding = Idle,
+		StandBy = Idle,
+		Finished = Idle,
+		NotCompleted = Idle,
+		Full = Indexing
 	}
+}
 
+namespace PlayerPalPlugin
+{
 	public interface IIndexingProgress
 	{
 		/// <summary>
@@ -96,7 +106,10 @@ namespace PlayerPalPlugin.Search
 		int TracksIndexedCount{get;}
 		int TracksToIndexCount{get;}
 	}
+}
 
+namespace PlayerPalPlugin.Search
+{
 	public enum SearchTextOrigin
 	{
 		/// <summary>
