@@ -240,9 +240,11 @@ namespace CalraNix.PlayerPal.Skinning
         {
             string key = "CalraNix.PlayerPal.Skinning.Commands." + commandName + "Command";
             Type t = Type.GetType (key);
+            // No such type gives null, which the caller takes as a command it does not handle,
+            // such as a DataList's own Select.
             if (t == null)
             {
-                throw new ArgumentException ("You have requested the command named \"" + commandName + "\" but I am unable to find the type named " + key + ".  Correct the command name (it is case sensitive) or build the required type.");
+                return null;
             }
             return (ICommandContainer)Activator.CreateInstance (t);
         }

@@ -39,8 +39,8 @@ namespace CalraNix.PlayerPal.Skinning.Data
 
             pagedData.AllowPaging = true;
             pagedData.AllowCustomPaging = true;
-            // VirtualCount here is the size of this page, not the total number of playlists.
-            pagedData.VirtualCount = prams.Length;
+            // VirtualCount is the total number of playlists, while DataSource holds only this page.
+            pagedData.VirtualCount = playlists.Length;
             pagedData.PageSize = itemsPerPage;
             pagedData.DataSource = prams;
 

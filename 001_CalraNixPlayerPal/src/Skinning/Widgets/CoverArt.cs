@@ -233,11 +233,15 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
             }
 
             // The source is chosen in priority order: the current track, then an album title. When
-            // TrackSourceUrl is "current" but nothing is playing, the next branch is taken and
-            // throws.
-            if (this.TrackSourceUrl.ToLower() == "current" && RemotePlayer.Instance.CurrentTrack!=null)
+            // TrackSourceUrl is "current" but nothing is playing, no source is sent and the handler
+            // shows the no-art image.
+            if (this.TrackSourceUrl.ToLower() == "current")
             {
-                imageUrl += "&tracksourceurl=" + HttpContext.Current.Server.UrlEncode(RemotePlayer.Instance.CurrentTrack.Url);
+                ITrack currentTrack = RemotePlayer.Instance.CurrentTrack;
+                if (currentTrack != null)
+                {
+                    imageUrl += "&tracksourceurl=" + HttpContext.Current.Server.UrlEncode(currentTrack.Url);
+                }
             }
             else if (this.TrackSourceUrl != string.Empty)
             {

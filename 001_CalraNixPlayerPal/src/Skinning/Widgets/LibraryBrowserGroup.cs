@@ -44,7 +44,8 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 				// The saved value must be one of the listed fields; without a saved value, the
 				// current selection (the first item) is kept.
 				_BrowseByList.SelectedValue = GetInterSessionSetting(_BrowseByList.ClientID, _BrowseByList.SelectedValue);
-				((LibraryBrowser) browsers[_BrowseByList.SelectedIndex]).DataBind();
+				// Shows and binds only the chosen browser, as a change of choice does.
+				_BrowseByList_SelectedIndexChanged(_BrowseByList, e);
 				
 			}
 		}

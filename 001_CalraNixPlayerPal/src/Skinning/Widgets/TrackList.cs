@@ -50,7 +50,8 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 			booleanQuery.Add(new TermQuery(new Term("albumtitlekey", AlbumTitle)),true,false);
 			booleanQuery.Add(new TermQuery(new Term("type", "track")),true,false);
 
-			Hits hits = IndexSearcherSingleton.Instance.Search(booleanQuery, new Sort(""));
+			// The index keeps the track number zero-padded, so it sorts as text.
+			Hits hits = IndexSearcherSingleton.Instance.Search(booleanQuery, new Sort("tracknumber"));
 			return new HitsPagedDataProvider(hits);
 		}
 	}
@@ -207,7 +208,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 				// passes on as the command name.
 				writer.WriteAttribute("Href",Page.ClientScript.GetPostBackClientHyperlink(this, CommandName));
 			}
-			writer.WriteEndTag ("AREA");
+			writer.Write(HtmlTextWriter.SelfClosingTagEnd);
 		}
 
 		public void RaisePostBackEvent(string eventArgument)
