@@ -2,7 +2,8 @@
  * The album art that CoverArt shows: art.ashx?size=..&albumtitle=.. (or &tracksourceurl=.. for
  * the playing track)&noartimageurl=..&noarttext=..&xy=..&cd=... It sends the album's art from the
  * library, or the playing track's, else the skin's no-art image; xy makes it a thumbnail that fits
- * in xy by xy pixels, and cd lets the browser keep it that many days.
+ * in xy by xy pixels, and cd lets the browser keep it that many days. CoverArt's URL is relative to
+ * the skin's view, so each skin holds an art.ashx naming this class.
  */
 using System;
 using System.Drawing;
@@ -66,7 +67,8 @@ namespace CalraNix.PlayerPal
 				return;
 			}
 
-			using (Image image = Image.FromFile(path, true))
+			using (Stream file = File.OpenRead(path))
+			using (Image image = Image.FromStream(file))
 			{
 				int longest = Math.Max(image.Width, image.Height);
 				using (Image thumbnail = image.GetThumbnailImage(

@@ -384,6 +384,9 @@ namespace CalraNix.PlayerPal.Skinning {
         /// </summary>
         private void _InnerDataList_DataBinding(object sender, EventArgs e) {
             int pageCount = 0, currentPage = 0;
+            // With no pages the list binds to no items, not to null: Mono's DataList can't rebuild
+            // a list bound to null from view state on the next postback.
+            this._InnerDataList.DataSource = new object[0];
             
             this.DataSource = this.GetPagedDataProvider();
             if (this.DataSource != null) {

@@ -78,7 +78,7 @@ void Rebind(object sender, EventArgs e) { ((Control)sender).DataBind(); }
 <asp:LinkButton id="choose" runat="server" CommandName="Select" Text='<%# Eval("albumtitle") %>' /> - <%# Eval("albumartist") %><br />
 </ItemTemplate>
 <SelectedItemTemplate>
-<pp:Album id="album" runat="server" Title='<%# Eval("albumtitle") %>' DataSource='<%# new object[] { Container.DataItem } %>'>
+<pp:Album id="album" runat="server" OnItemCommand="DoCommand" Title='<%# Eval("albumtitle") %>' DataSource='<%# new object[] { Container.DataItem } %>'>
 <HeaderTemplate><h3><%# ((CalraNix.PlayerPal.Skinning.Widgets.Album)Container.Parent).Title %></h3></HeaderTemplate>
 <ItemTemplate>
 <pp:CoverArt id="albumArt" runat="server" Size="Large" AlbumTitle='<%# Eval("albumtitle") %>' NoArtImageUrl="Images/noart.gif" ThumbnailXy="150" DaysToCache="7" />
