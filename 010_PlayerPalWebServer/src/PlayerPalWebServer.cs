@@ -45,10 +45,10 @@ namespace PlayerPalWebServer
             // start.
             int port = int.Parse(ConfigurationSettings.AppSettings.Get("webServerPortNumber"));
             string path = AppDomain.CurrentDomain.BaseDirectory;
-            // BaseDirectory ends with a separator, so this only trims it. For example, C:\App\bin\
-            // becomes C:\App\bin, and its parent C:\App then gives C:\App\website beside the
-            // install folder.
-            path = Path.GetDirectoryName(path);
+            // This only trims the separator that BaseDirectory ends with under the Windows service
+            // host (mono-service gives none). For example, C:\App\bin\ becomes C:\App\bin, and
+            // its parent C:\App then gives C:\App\website beside the install folder.
+            path = path.TrimEnd(Path.DirectorySeparatorChar);
 
             DirectoryInfo info = Directory.GetParent(path);
 

@@ -24,9 +24,21 @@ namespace Cassini
             _body = body.ToArray();
         }
 
+        /// <summary>The path below the site's root; a folder gives its default page.</summary>
         private static string Page(HttpListenerContext context, string virtualPath)
         {
-            return HttpUtility.UrlDecode(context.Request.Url.AbsolutePath).Substring(virtualPath.Length);
+            string page = HttpUtility.UrlDecode(context.Request.Url.AbsolutePath).Substring(virtualPath.Length);
+            if (page == "" || page.EndsWith("/"))
+            {
+                foreach (string name in new string[] { "default.aspx", "default.htm", "default.html" })
+                {
+                    if (File.Exists(Path.Combine(HttpRuntime.AppDomainAppPath, page, name)))
+                    {
+                        return page + name;
+                    }
+                }
+            }
+            return page;
         }
 
         public override string GetHttpVerbName() { return _context.Request.HttpMethod; }

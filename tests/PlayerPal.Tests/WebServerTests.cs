@@ -8,6 +8,12 @@ using Xunit;
 
 namespace PlayerPal.Tests
 {
+	public class WebServerService : PlayerPalWebServer.PlayerPalWebServer
+	{
+		public void StartService() { OnStart(new string[0]); }
+		public void StopService() { OnStop(); }
+	}
+
 	public class WebServerTests
 	{
 		const string Page = @"<%@ Page Language=""C#"" %>
@@ -17,7 +23,7 @@ void Page_Load(object sender, EventArgs e)
 	if (IsPostBack)
 	{
 		Response.Cookies.Add(new HttpCookie(""name"", name.Text));
-		Response.Redirect(""page.aspx"");
+		Response.Redirect(""default.aspx"");
 	}
 	if (Request.Cookies[""name""] != null)
 		Response.Write(""Hello "" + Request.Cookies[""name""].Value);
@@ -70,7 +76,7 @@ void Page_Load(object sender, EventArgs e)
 		{
 			string site = Path.Combine(Path.GetTempPath(), "cassini-" + Guid.NewGuid());
 			Directory.CreateDirectory(site);
-			File.WriteAllText(Path.Combine(site, "page.aspx"), Page);
+			File.WriteAllText(Path.Combine(site, "default.aspx"), Page);
 			File.WriteAllText(Path.Combine(site, "hello.txt"), "static text");
 			int port = FreePort();
 			string root = "http://localhost:" + port + "/";
@@ -80,11 +86,11 @@ void Page_Load(object sender, EventArgs e)
 			{
 				HttpStatusCode status;
 				CookieContainer cookies = new CookieContainer();
-				string form = Get(root + "page.aspx", out status, cookies);
+				string form = Get(root, out status, cookies);
 				Assert.Equal(HttpStatusCode.OK, status);
 				string post = Field(form, "__VIEWSTATE") + Field(form, "__EVENTVALIDATION") + "name=Ann&go=Go";
 				// The post sets a cookie and redirects; the page it lands on reads the cookie back.
-				Assert.Contains("Hello Ann", Get(root + "page.aspx", out status, cookies, post));
+				Assert.Contains("Hello Ann", Get(root + "default.aspx", out status, cookies, post));
 				Assert.Equal("static text", Get(root + "hello.txt", out status));
 				Get(root + "missing.aspx", out status);
 				Assert.Equal(HttpStatusCode.NotFound, status);
@@ -94,6 +100,27 @@ void Page_Load(object sender, EventArgs e)
 				server.Stop();
 				Directory.Delete(site, true);
 			}
+		}
+	
+		[Fact]
+		public void ServiceServesTheWebsiteBesideItsFolderUntilStopped()
+		{
+			string site = Path.Combine(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/')), "website");
+			Directory.CreateDirectory(site);
+			File.WriteAllText(Path.Combine(site, "ping.htm"), "pong");
+			WebServerService service = new WebServerService();
+			service.StartService();
+			HttpStatusCode status;
+			try
+			{
+				Assert.Equal("pong", Get("http://localhost:8211/ping.htm", out status));
+			}
+			finally
+			{
+				service.StopService();
+				File.Delete(Path.Combine(site, "ping.htm"));
+			}
+			Assert.Throws<WebException>(() => Get("http://localhost:8211/ping.htm", out status));
 		}
 	}
 }
