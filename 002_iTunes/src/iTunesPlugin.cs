@@ -90,6 +90,36 @@ namespace iTunes
 			return iTunesPath;
 		}
 
+		/// <summary>
+		/// The one iTunes application object, created on first use with its events wired.
+		/// </summary>
+		public static iTunesAppClass GetiTunes()
+		{
+			if (_realiTunes == null)
+			{
+				_realiTunes = new iTunesAppClass();
+				_realiTunes.OnAboutToPromptUserToQuitEvent += _realiTunes_OnAboutToPromptUserToQuitEvent;
+				_realiTunes.OnPlayerPlayEvent += _realiTunes_OnPlayerPlayEvent;
+				_realiTunes.OnPlayerStopEvent += _realiTunes_OnPlayerStopEvent;
+				_realiTunes.OnCOMCallsDisabledEvent += _realiTunes_OnCOMCallsDisabledEvent;
+				_realiTunes.OnCOMCallsEnabledEvent += _realiTunes_OnCOMCallsEnabledEvent;
+			}
+			return _realiTunes;
+		}
+
+		/// <summary>
+		/// Creates a user playlist and, when asked, selects it in the browser window, where Play
+		/// finds it while no track is current.
+		/// </summary>
+		public static IITPlaylist MakeITunesBrowsePlaylist(string name, bool select)
+		{
+			iTunesAppClass pane = GetiTunes();
+			IITPlaylist playlist = pane.CreatePlaylist(name);
+			if (select)
+				pane.BrowserWindow.SelectedPlaylist = playlist;
+			return playlist;
+		}
+
         public static event EventHandler iTunesQuitting;
         public static event EventHandler iTunesTrackChanged;
         
@@ -295,7 +325,7 @@ namespace iTunes
 	#region PlayerPalILibrary Implementation
 
 	[LicenseProvider(typeof(XmlLicenseProvider))]
-	public class iTunesLibrary : LicensedMarshalByRefObject, PlayerPalPlugin.ILibrary
+	public class iTunesLibrary : LicensedMarshalByRefObject, PlayerPalPlugin.ILibrary, IPlugin
 	{
         static NLog.Logger  logger = NLog.LogManager.GetLogger("iTunesLibrary");
 
@@ -594,7 +624,8 @@ namespace iTunes
 	#region PlayerPalPlugin.IPlayer
 
 	[Serializable] 
-	public class iTunesPlayer : LicensedMarshalByRefObject, PlayerPalPlugin.IPlayer
+	[LicenseProvider(typeof(XmlLicenseProvider))]
+	public class iTunesPlayer : LicensedMarshalByRefObject, PlayerPalPlugin.IPlayer, IPlugin
 	{
         iTunesAppClass _iTunes = null;
 
@@ -660,6 +691,18 @@ namespace iTunes
 				iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
 
                 return new iTunesPlaylist(iTunesPlaylist.CurrentPlaylist(pane));
+			}
+			set
+			{
+				iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
+				iTunesPlaylist playlist = value as iTunesPlaylist;
+				if (playlist == null)
+					return;
+				// iTunes plays from the current track's playlist, so a track of another playlist is
+				// stopped; Play then starts the selected one.
+				if (pane.CurrentTrack != null && pane.CurrentTrack.Playlist != playlist._NativePlaylist)
+					pane.Stop();
+				pane.BrowserWindow.SelectedPlaylist = playlist._NativePlaylist;
 			}
 		}
 
@@ -1208,7 +1251,7 @@ namespace iTunes
 				bool repeat=false;
 
                 iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
-				IITPlaylist playlist = pane.CurrentPlaylist;
+				IITPlaylist playlist = iTunesPlaylist.CurrentPlaylist(pane);
 
 				if (playlist != null)
 					repeat = (playlist.SongRepeat == ITPlaylistRepeatMode.ITPlaylistRepeatModeAll);
@@ -1219,7 +1262,7 @@ namespace iTunes
 			set 
 			{
                 iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
-				IITPlaylist playlist = pane.CurrentPlaylist;
+				IITPlaylist playlist = iTunesPlaylist.CurrentPlaylist(pane);
 
 				if (playlist != null)
 					playlist.SongRepeat = (value==true) ? ITPlaylistRepeatMode.ITPlaylistRepeatModeAll : ITPlaylistRepeatMode.ITPlaylistRepeatModeOff;
