@@ -169,7 +169,12 @@ namespace Microsoft.MediaPlayer.Interop
 		/// <summary>Setting an item plays it; one the current playlist lacks becomes a playlist of its own.</summary>
 		public IWMPMedia currentItem
 		{
-			get { return _index >= 0 && _index < _playlist.count ? _playlist.get_Item(_index) : null; }
+			get
+			{
+				Playlist playlist = _playlist;
+				int index = _index;
+				return index >= 0 && index < playlist.count ? playlist.get_Item(index) : null;
+			}
 			set
 			{
 				int index = _playlist.Items.IndexOf(value);
