@@ -97,8 +97,7 @@ namespace WMPPlugin
 
         public IPlaylist PlayerPalPlaylist(bool createIfMissing, bool empty)
         {
-            // This name differs from "PlayerPal_Playlist", which WmpPlayer.CurrentPlaylist looks
-            // up in the media collection.
+            // WmpPlayer.CurrentPlaylist selects this playlist when it is set to null.
             string name="PlayerPal Playlist";
 
             IPlaylist result = PlaylistNamed(name);
@@ -235,7 +234,7 @@ namespace WMPPlugin
             {
                 throw new ArgumentNullException("name");
             }
-            if (name == null)
+            if (type == null)
             {
                 throw new ArgumentNullException("type");
             }
@@ -296,8 +295,8 @@ namespace WMPPlugin
                 {
                   // The player is a COM STA object, so the thread that first reads Instance is
                   // switched to STA before creating it. This only works if the thread has not
-                  // already entered an apartment.
-                  Thread.CurrentThread.ApartmentState=ApartmentState.STA;
+                  // already entered an apartment; Mono refuses the change on a running thread.
+                  try { Thread.CurrentThread.ApartmentState=ApartmentState.STA; } catch (ThreadStateException) { }
                   // The null check is not locked, so two threads arriving first at the same time
                   // could each create a player.
                   _WmpClass = new WindowsMediaPlayerClass();

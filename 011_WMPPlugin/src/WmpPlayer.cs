@@ -117,9 +117,9 @@ namespace WMPPlugin
             {
                 if (value == null)
                 {
-                    // A null value switches playback to the media-collection entry named
-                    // "PlayerPal_Playlist".
-                    IWMPPlaylist p = WmpNativePlayer.Instance.mediaCollection.getByName("PlayerPal_Playlist");
+                    // A null value switches playback to the playlist that WmpLibrary creates as
+                    // "PlayerPal Playlist".
+                    IWMPPlaylist p = WmpNativePlayer.Instance.playlistCollection.getByName("PlayerPal Playlist").Item(0);
                     WmpNativePlayer.Instance.currentPlaylist = p;
                 }
                 else
@@ -136,7 +136,7 @@ namespace WMPPlugin
         {
             get
             {
-                return WmpNativePlayer.Instance.playState;
+                return (PlayState)WmpNativePlayer.Instance.playState;
             }
         }
 

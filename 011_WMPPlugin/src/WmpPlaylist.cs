@@ -117,7 +117,7 @@ namespace WMPPlugin
             }
             // The cached index is checked against count first, because the playlist may have
             // shrunk since it was cached.
-            if (lastItemIndexReturned < wmpPlaylist.count && WmpNativePlayer.Instance.currentMedia != null && wmpPlaylist.get_Item(lastItemIndexReturned).get_isIdentical(WmpNativePlayer.Instance.currentMedia) == true)
+            if (lastItemIndexReturned >= 0 && lastItemIndexReturned < wmpPlaylist.count && WmpNativePlayer.Instance.currentMedia != null && wmpPlaylist.get_Item(lastItemIndexReturned).get_isIdentical(WmpNativePlayer.Instance.currentMedia) == true)
             {
                 //If we were asked for the position before then we look near it for a media match just in case there are reapeating entrys
                 return lastItemIndexReturned;
@@ -142,8 +142,7 @@ namespace WMPPlugin
                 {
                     position = PlaylistPositionOf(WmpNativePlayer.Instance.currentPlaylist.getItemInfo("SourceURL"), start, finish);
                 }
-                // A miss caches -1, which the bounds check passes, so get_Item(-1) runs on the
-                // next call.
+                // A miss caches -1, which the bounds check above skips.
                 lastItemIndexReturned = position;
                 return position;
             }
@@ -221,22 +220,20 @@ namespace WMPPlugin
 
         public void AddGenre(string genre)
         {
-            // Appends to the player's current playlist, not to the playlist this object wraps.
             IWMPPlaylist genrePlaylist=WmpNativePlayer.Instance.mediaCollection.getByGenre(genre);
             for (int i = 0; i < genrePlaylist.count;i++ )
             {
-                WmpNativePlayer.Instance.currentPlaylist.appendItem(genrePlaylist.get_Item(i));
+                wmpPlaylist.appendItem(genrePlaylist.get_Item(i));
             }
         }
 
 
         public void AddArtist(string artist)
         {
-            // Also appends to the player's current playlist, not to this one.
             IWMPPlaylist artistPlaylist = WmpNativePlayer.Instance.mediaCollection.getByAuthor(artist);
             for (int i = 0; i < artistPlaylist.count; i++)
             {
-                WmpNativePlayer.Instance.currentPlaylist.appendItem(artistPlaylist.get_Item(i));
+                wmpPlaylist.appendItem(artistPlaylist.get_Item(i));
             }
         }
 
