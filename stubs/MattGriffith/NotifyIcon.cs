@@ -65,7 +65,6 @@ namespace MattGriffith.Windows.Forms
         {
             Form form = (Form)Control.FromHandle(handle);
             form.WindowState = FormWindowState.Minimized;
-            form.ShowInTaskbar = false;
             form.BeginInvoke(new MethodInvoker(form.Hide));
         }
 
