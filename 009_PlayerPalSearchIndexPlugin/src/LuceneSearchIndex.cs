@@ -23,7 +23,7 @@ using System.ComponentModel;
 namespace PlayerPalSearchIndexPlugin
 {
     [LicenseProvider(typeof (XmlLicenseProvider))]
-    public class LuceneSearchIndex : LicensedMarshalByRefObject, ISearchIndex
+    public class LuceneSearchIndex : LicensedMarshalByRefObject, ISearchIndex, IPlugin
     {
         private static Logger logger = LogManager.GetLogger("LuceneSearchIndex");
 
@@ -292,9 +292,6 @@ namespace PlayerPalSearchIndexPlugin
                 try
                 {
                     DateTime acquired = DateTime.Parse(str);
-                    // Parse yields a local time here, so ToLocalTime shifts it once more by the
-                    // UTC offset before the comparison.
-                    acquired = acquired.ToLocalTime();
                     if (!IsNewer(date, acquired))
                     {
                         i++;
@@ -761,7 +758,7 @@ namespace PlayerPalSearchIndexPlugin
             if (e.path != null && success != false)
             {
                 _IndexLocation = new DirectoryInfo(e.path);
-                _LastBuilt = DateTime.Now;
+                _LastBuilt = e.built;
                 DirectoryManager.DeleteOlderSiblingDirectories(e.path);
             }
             else
