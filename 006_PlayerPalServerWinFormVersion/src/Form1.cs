@@ -342,7 +342,11 @@ namespace PlayerPalServerWinFormVersion
         private static void LaunchPlayerPalInBrowser()
         {
             string url = GetPlayerPalUrl("localhost");
-            System.Diagnostics.Process.Start(url);
+            // Mono's shell opens no URL, so there xdg-open, the desktop's own opener, does.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                System.Diagnostics.Process.Start("xdg-open", url);
+            else
+                System.Diagnostics.Process.Start(url);
         }
 
         private static string GetPlayerPalUrl(string ip)

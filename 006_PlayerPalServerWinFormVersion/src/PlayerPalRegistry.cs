@@ -58,7 +58,9 @@ namespace PlayerPalServerWinFormVersion
                 try
                 {
                     Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.CurrentUser;
-                    Microsoft.Win32.RegistryKey sk1 = rk.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true);
+                    // Creating opens the key where it exists, as it always does on Windows; Mono's
+                    // registry starts without it.
+                    Microsoft.Win32.RegistryKey sk1 = rk.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
                     if (value == true)
                     {
                         string[] args = Environment.GetCommandLineArgs();
