@@ -10,7 +10,6 @@ using System.Windows.Forms;
 
 using Cassini;
 using PlayerPalServerWinFormVersion;
-using PlayerPalPluginSite.Configuration;
 using PlayerPalPluginSite;
 using System.Configuration;
 using Microsoft.Win32;

@@ -31,7 +31,7 @@ namespace PlayerPalPluginSite
 
         public RemoteLoader()
         {
-            Thread.CurrentThread.ApartmentState = ApartmentState.STA;
+            Thread.CurrentThread.TrySetApartmentState(ApartmentState.STA);
             AppDomain.CurrentDomain.DomainUnload += new EventHandler(CurrentDomain_DomainUnload);
             _Port = 2210;
             BinaryServerFormatterSinkProvider binaryProvider = new BinaryServerFormatterSinkProvider();
