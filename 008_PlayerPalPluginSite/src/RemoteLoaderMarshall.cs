@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.Remoting;
 using PlayerPalPlugin;
+using PlayerPalPlugin.Search;
 
 namespace PlayerPalPluginSite
 {
