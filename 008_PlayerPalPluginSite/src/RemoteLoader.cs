@@ -31,7 +31,7 @@ namespace PlayerPalPluginSite
 
         public RemoteLoader()
         {
-            Thread.CurrentThread.TrySetApartmentState(ApartmentState.STA);
+            try { Thread.CurrentThread.ApartmentState = ApartmentState.STA; } catch (ThreadStateException) { } // Mono refuses it on a running thread
             AppDomain.CurrentDomain.DomainUnload += new EventHandler(CurrentDomain_DomainUnload);
             _Port = 2210;
             BinaryServerFormatterSinkProvider binaryProvider = new BinaryServerFormatterSinkProvider();

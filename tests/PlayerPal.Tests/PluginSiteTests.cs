@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using PlayerPalPlugin;
+using PlayerPalPlugin.Search;
 using PlayerPalPlugin.RemoteAccess;
 using PlayerPalPluginSite;
 using Xunit;
