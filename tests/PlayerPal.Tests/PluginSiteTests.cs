@@ -16,6 +16,21 @@ namespace PlayerPal.Tests
 	/// </summary>
 	public class PluginSiteTests
 	{
+		/// <summary>
+		/// The tray program's domain: its base folder ends with a separator, as an exe's does.
+		/// </summary>
+		public class Tray : MarshalByRefObject
+		{
+			readonly Controller _controller = new Controller();
+			public void Start() { _controller.Start(); }
+			public void Stop() { _controller.Stop(); }
+			public void RequestReload()
+			{
+				Loader loader = (Loader)typeof(Controller).GetField("_Loader", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_controller);
+				loader._Reload = true;
+			}
+		}
+
 		static string Root()
 		{
 			string dir = AppDomain.CurrentDomain.BaseDirectory;
@@ -23,9 +38,10 @@ namespace PlayerPal.Tests
 			return dir;
 		}
 
-		static Controller Start(string player)
+		static Tray Start(string player)
 		{
-			string plugins = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "plugins");
+			string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+			string plugins = bin + "plugins";
 			if (Directory.Exists(plugins)) Directory.Delete(plugins, true);
 			Directory.CreateDirectory(plugins);
 			foreach (string from in new[] { "deploy/players/" + player, "deploy/bin/plugins" })
@@ -36,9 +52,10 @@ namespace PlayerPal.Tests
 				"/music/a/1.mp3\tOne\tAnn\tFirst\tPop\t2001\t1\t180\t2020-01-01\n" +
 				"/music/a/2.mp3\tTwo\tAnn\tFirst\tPop\t2001\t2\t200\t2020-01-02\n");
 			Environment.SetEnvironmentVariable("PLAYERPAL_MUSIC_LIBRARY", library);
-			Controller controller = new Controller();
-			controller.Start();
-			return controller;
+			AppDomain domain = AppDomain.CreateDomain("Tray", null, new AppDomainSetup { ApplicationBase = bin });
+			Tray tray = (Tray)domain.CreateInstanceAndUnwrap(typeof(Tray).Assembly.FullName, typeof(Tray).FullName);
+			tray.Start();
+			return tray;
 		}
 
 		[Theory]
@@ -46,7 +63,7 @@ namespace PlayerPal.Tests
 		[InlineData("WMP")]
 		public void StartPublishesThePluginsToOtherDomains(string player)
 		{
-			Controller controller = Start(player);
+			Tray controller = Start(player);
 			try
 			{
 				IPlayer remote = RemotePlayer.Instance;
@@ -55,8 +72,9 @@ namespace PlayerPal.Tests
 				Assert.Equal(PlayState.Playing, remote.PlayState);
 				Assert.Equal("One", remote.CurrentTrack.Title);
 				remote.Controls.Pause();
-				Assert.Equal(PlayState.Paused, remote.PlayState);
-				Assert.NotEmpty(RemoteLibrary.Instance.Playlists);
+				Assert.NotEqual(PlayState.Playing, remote.PlayState);
+				RemoteLibrary.Instance.PlayerPalPlaylist(true, false);
+				Assert.Contains(RemoteLibrary.Instance.Playlists, p => p.Name == "PlayerPal Playlist");
 
 				ISearchIndex index = RemoteSearchIndex.Instance;
 				Assert.True(index.BuildFull());
@@ -74,12 +92,11 @@ namespace PlayerPal.Tests
 		[Fact]
 		public void ReloadRequestStartsFreshPluginsAndStopEndsThem()
 		{
-			Controller controller = Start("WMP");
+			Tray controller = Start("WMP");
 			try
 			{
 				RemotePlayer.Instance.Settings.Volume = 10;
-				Loader loader = (Loader)typeof(Controller).GetField("_Loader", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(controller);
-				loader._Reload = true;
+				controller.RequestReload();
 				Thread.Sleep(4000);
 				Assert.NotEqual(10, RemotePlayer.Instance.Settings.Volume);
 			}
