@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using PlayerPalPlugin;
+using PlayerPalPlugin.Search;
+using PlayerPalPlugin.RemoteAccess;
+using PlayerPalPluginSite;
+using Xunit;
+
+namespace PlayerPal.Tests
+{
+	/// <summary>
+	/// Runs the plugin site as the tray program does, with a plugins folder filled from the build
+	/// output: one player, the search index plugin and its settings file.
+	/// </summary>
+	public class PluginSiteTests
+	{
+		/// <summary>
+		/// The tray program's domain: its base folder ends with a separator, as an exe's does.
+		/// </summary>
+		public class Tray : MarshalByRefObject
+		{
+			readonly Controller _controller = new Controller();
+			public void Start() { _controller.Start(); }
+			public void Stop() { _controller.Stop(); }
+			public void RequestReload()
+			{
+				Loader loader = (Loader)typeof(Controller).GetField("_Loader", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_controller);
+				loader._Reload = true;
+			}
+		}
+
+		static string Root()
+		{
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(dir, "PlayerPal.sln"))) dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+			return dir;
+		}
+
+		static Tray Start(string player)
+		{
+			string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+			string plugins = bin + "plugins";
+			if (Directory.Exists(plugins)) Directory.Delete(plugins, true);
+			Directory.CreateDirectory(plugins);
+			foreach (string from in new[] { "deploy/players/" + player, "deploy/bin/plugins" })
+				foreach (string file in Directory.GetFiles(Path.Combine(Root(), from)))
+					File.Copy(file, Path.Combine(plugins, Path.GetFileName(file)));
+			string library = Path.Combine(Path.GetTempPath(), "pp-pluginsite-library.txt");
+			File.WriteAllText(library,
+				"/music/a/1.mp3\tOne\tAnn\tFirst\tPop\t2001\t1\t180\t2020-01-01\n" +
+				"/music/a/2.mp3\tTwo\tAnn\tFirst\tPop\t2001\t2\t200\t2020-01-02\n");
+			Environment.SetEnvironmentVariable("PLAYERPAL_MUSIC_LIBRARY", library);
+			AppDomain domain = AppDomain.CreateDomain("Tray", null, new AppDomainSetup { ApplicationBase = bin });
+			Tray tray = (Tray)domain.CreateInstanceAndUnwrap(typeof(Tray).Assembly.FullName, typeof(Tray).FullName);
+			tray.Start();
+			return tray;
+		}
+
+		[Theory]
+		[InlineData("iTunes")]
+		[InlineData("WMP")]
+		public void StartPublishesThePluginsToOtherDomains(string player)
+		{
+			Tray controller = Start(player);
+			try
+			{
+				IPlayer remote = RemotePlayer.Instance;
+				remote.CurrentPlaylist = RemoteLibrary.Instance.GetAll();
+				remote.Controls.Play();
+				Assert.Equal(PlayState.Playing, remote.PlayState);
+				Assert.Equal("One", remote.CurrentTrack.Title);
+				remote.Controls.Pause();
+				Assert.NotEqual(PlayState.Playing, remote.PlayState);
+				RemoteLibrary.Instance.PlayerPalPlaylist(true, false);
+				Assert.Contains(RemoteLibrary.Instance.Playlists, p => p.Name == "PlayerPal Playlist");
+
+				ISearchIndex index = RemoteSearchIndex.Instance;
+				Assert.True(index.BuildFull());
+				for (int i = 0; i < 100 && index.Status != IndexingStatus.Idle; i++) Thread.Sleep(100);
+				Assert.Equal(IndexingStatus.Idle, index.Status);
+				Assert.Equal(2, index.Progress.TracksToIndexCount);
+				Assert.NotEqual(DateTime.MinValue, index.LastBuilt);
+			}
+			finally
+			{
+				controller.Stop();
+			}
+		}
+
+		[Fact]
+		public void ReloadRequestStartsFreshPluginsAndStopEndsThem()
+		{
+			Tray controller = Start("WMP");
+			try
+			{
+				RemotePlayer.Instance.Settings.Volume = 10;
+				controller.RequestReload();
+				Thread.Sleep(4000);
+				Assert.NotEqual(10, RemotePlayer.Instance.Settings.Volume);
+			}
+			finally
+			{
+				controller.Stop();
+			}
+			Assert.ThrowsAny<Exception>(() => RemotePlayer.Instance.PlayState);
+		}
+	}
+}
