@@ -97,8 +97,14 @@ namespace PlayerPal.Tests
 			{
 				RemotePlayer.Instance.Settings.Volume = 10;
 				controller.RequestReload();
-				Thread.Sleep(4000);
-				Assert.NotEqual(10, RemotePlayer.Instance.Settings.Volume);
+				int volume = 10;
+				for (int i = 0; i < 150 && volume == 10; i++)
+				{
+					Thread.Sleep(200);
+					try { volume = RemotePlayer.Instance.Settings.Volume; }
+					catch (Exception) { } // while the plugins reload
+				}
+				Assert.NotEqual(10, volume);
 			}
 			finally
 			{
