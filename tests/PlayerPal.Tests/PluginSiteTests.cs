@@ -44,9 +44,13 @@ namespace PlayerPal.Tests
 			string plugins = bin + "plugins";
 			if (Directory.Exists(plugins)) Directory.Delete(plugins, true);
 			Directory.CreateDirectory(plugins);
-			foreach (string from in new[] { "deploy/players/" + player, "deploy/bin/plugins" })
-				foreach (string file in Directory.GetFiles(Path.Combine(Root(), from)))
+			// The search index plugin, less a player that a start may have copied beside it.
+			string players = Path.Combine(Root(), "deploy/players");
+			foreach (string file in Directory.GetFiles(Path.Combine(Root(), "deploy/bin/plugins")))
+				if (Directory.GetFiles(players, Path.GetFileName(file), SearchOption.AllDirectories).Length == 0)
 					File.Copy(file, Path.Combine(plugins, Path.GetFileName(file)));
+			foreach (string file in Directory.GetFiles(Path.Combine(players, player)))
+				File.Copy(file, Path.Combine(plugins, Path.GetFileName(file)));
 			string library = Path.Combine(Path.GetTempPath(), "pp-pluginsite-library.txt");
 			File.WriteAllText(library,
 				"/music/a/1.mp3\tOne\tAnn\tFirst\tPop\t2001\t1\t180\t2020-01-01\n" +
