@@ -14,11 +14,14 @@ namespace Cassini
         private readonly HttpListenerContext _context;
         private readonly byte[] _body;
         private readonly MemoryStream _output = new MemoryStream();
+        private readonly string _virtualPath, _page;
 
         public Request(HttpListenerContext context, string virtualPath)
             : base(Page(context, virtualPath), context.Request.Url.Query.TrimStart('?'), TextWriter.Null)
         {
             _context = context;
+            _virtualPath = virtualPath;
+            _page = Page(context, virtualPath);
             MemoryStream body = new MemoryStream();
             context.Request.InputStream.CopyTo(body);
             _body = body.ToArray();
@@ -41,6 +44,11 @@ namespace Cassini
             return page;
         }
 
+        // SimpleWorkerRequest takes what follows the page's first '/' for path info, so a page in a
+        // folder (Skins/<skin>/...) would lose its path.
+        public override string GetFilePath() { return _virtualPath + _page; }
+        public override string GetPathInfo() { return ""; }
+        public override string GetFilePathTranslated() { return Path.Combine(HttpRuntime.AppDomainAppPath, _page); }
         public override string GetHttpVerbName() { return _context.Request.HttpMethod; }
         public override string GetHttpVersion() { return "HTTP/" + _context.Request.ProtocolVersion; }
         public override string GetRawUrl() { return _context.Request.RawUrl; }
