@@ -31,6 +31,7 @@ namespace CalraNix.PlayerPal
 
 
 			String folderName = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\PlayerPal\";
+			Directory.CreateDirectory(folderName);
 			this.Application.Add("watcher", new FileSystemWatcher(folderName));
 			this.fsw = (FileSystemWatcher)this.Application["watcher"];
 			

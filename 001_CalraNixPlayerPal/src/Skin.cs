@@ -39,7 +39,7 @@ namespace CalraNix.PlayerPal
             {
                 // Keeps only the last path segment of each physical directory path, which is the
                 // folder name.
-                ary[i] = dir.Substring(dir.LastIndexOf(@"\")+1);
+                ary[i] = Path.GetFileName(dir);
                 i++;
             }
 

@@ -8,7 +8,6 @@ using System.Web.UI.HtmlControls;
 
 
 using CalraNix.PlayerPal;
-using  CalraNix.PlayerPal.Utilities;
 
 
 

@@ -1,7 +1,6 @@
 using System.Web.UI.WebControls;
 
 using PlayerPalPlugin;
-using PlayerPalPlugin.Logic;
 using PlayerPalPlugin.RemoteAccess;
 
 

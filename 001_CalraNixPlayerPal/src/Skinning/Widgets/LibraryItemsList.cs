@@ -10,7 +10,6 @@ using CalraNix.PlayerPal.Skinning.Data;
 using PlayerPalPlugin;
 using PlayerPalPlugin.RemoteAccess;
 using PlayerPalPlugin.Search;
-using PlayerPalPlugin.Indexing;
 
 using Lucene.Net.Index;
 using Lucene.Net.Search;

@@ -6,7 +6,6 @@ using System.Web.UI.WebControls.WebParts;
 using PlayerPalPlugin;
 using PlayerPalPlugin.Search;
 using PlayerPalPlugin.RemoteAccess;
-using PlayerPalPlugin.Data;
 using Lucene.Net;
 using Lucene.Net.Documents;
 using Lucene.Net.Index;
@@ -16,7 +15,6 @@ using Lucene.Net.Search;
 using Lucene.Net.Util;
 using CalraNix.PlayerPal;
 using CalraNix.PlayerPal.Skinning;
-using CalraNix.PlayerPal.Skinning.AlbumGenerator;
 
 namespace CalraNix.PlayerPal.Skinning.Widgets
 {
