@@ -26,7 +26,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 
             // Enabled only while indexing is on standby, so a rebuild cannot be started while one
             // is running.
-            this.Enabled = RemoteSearchIndex.Instance.Status == IndexingStatus.StandBy;
+            this.Enabled = RemoteSearchIndex.Instance.Status == PlayerPalPlugin.Search.IndexingStatus.StandBy;
         }
 
         protected override void OnClick(EventArgs e)

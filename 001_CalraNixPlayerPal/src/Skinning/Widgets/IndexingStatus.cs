@@ -27,14 +27,14 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
             {
                 PlayerPalPlugin.Search.IndexingStatus status = RemoteSearchIndex.Instance.Status;
  
-                if (status == PlayerPalPlugin.Search.IndexingStatus.Building)
+                if (status == PlayerPalPlugin.Search.IndexingStatus.Indexing)
                 {
                     // The current time is appended so that each refresh visibly changes the
                     // message while the build runs.
                     this.Text = "The search index is building for the first time.  PlayerPal will not be very useful until this has completed.  Hit F5 to update this status. "+DateTime.Now.ToLongTimeString();
                 }
 
-                if (status == PlayerPalPlugin.Search.IndexingStatus.NotBuilt)
+                if (status == PlayerPalPlugin.Search.IndexingStatus.Idle)
                 {
                     this.Text = "The search index has not been built.  You can request it be built from the settings panel.";
                 }

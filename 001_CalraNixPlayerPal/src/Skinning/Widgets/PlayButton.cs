@@ -60,11 +60,11 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 				{
 					case PlayState.Playing:
 					case PlayState.Buffering:
-					case PlayState.Connecting:
-					case PlayState.Opening:
+					case PlayState.Reconnecting:
 					case PlayState.Transitioning:
 					case PlayState.Waiting:
-					case PlayState.Scanning:
+					case PlayState.ScanForward:
+					case PlayState.ScanReverse:
 						return true;
 					default:
 						return false;
