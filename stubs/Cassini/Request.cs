@@ -41,6 +41,10 @@ namespace Cassini
             return page;
         }
 
+        // All of the path names the file: the base class would take what follows its first folder as path info.
+        public override string GetFilePath() { return GetUriPath(); }
+        public override string GetPathInfo() { return ""; }
+
         public override string GetHttpVerbName() { return _context.Request.HttpMethod; }
         public override string GetHttpVersion() { return "HTTP/" + _context.Request.ProtocolVersion; }
         public override string GetRawUrl() { return _context.Request.RawUrl; }

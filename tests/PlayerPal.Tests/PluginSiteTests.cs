@@ -31,14 +31,14 @@ namespace PlayerPal.Tests
 			}
 		}
 
-		static string Root()
+		internal static string Root()
 		{
 			string dir = AppDomain.CurrentDomain.BaseDirectory;
 			while (!File.Exists(Path.Combine(dir, "PlayerPal.sln"))) dir = Path.GetDirectoryName(dir.TrimEnd('/'));
 			return dir;
 		}
 
-		static Tray Start(string player)
+		internal static Tray Start(string player)
 		{
 			string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
 			string plugins = bin + "plugins";

@@ -65,7 +65,7 @@ void Page_Load(object sender, EventArgs e)
 				return reader.ReadToEnd();
 		}
 
-		static string Field(string html, string name)
+		internal static string Field(string html, string name)
 		{
 			Match m = Regex.Match(html, "name=\"" + name + "\"[^>]*value=\"([^\"]*)\"");
 			return m.Success ? name + "=" + Uri.EscapeDataString(m.Groups[1].Value) + "&" : "";
