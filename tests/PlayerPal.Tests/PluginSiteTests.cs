@@ -38,7 +38,7 @@ namespace PlayerPal.Tests
 			return dir;
 		}
 
-		internal static Tray Start(string player)
+		internal static Tray Start(string player, string tracks = null)
 		{
 			string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
 			string plugins = bin + "plugins";
@@ -52,7 +52,7 @@ namespace PlayerPal.Tests
 			foreach (string file in Directory.GetFiles(Path.Combine(players, player)))
 				File.Copy(file, Path.Combine(plugins, Path.GetFileName(file)));
 			string library = Path.Combine(Path.GetTempPath(), "pp-pluginsite-library.txt");
-			File.WriteAllText(library,
+			File.WriteAllText(library, tracks ??
 				"/music/a/1.mp3\tOne\tAnn\tFirst\tPop\t2001\t1\t180\t2020-01-01\n" +
 				"/music/a/2.mp3\tTwo\tAnn\tFirst\tPop\t2001\t2\t200\t2020-01-02\n");
 			Environment.SetEnvironmentVariable("PLAYERPAL_MUSIC_LIBRARY", library);
