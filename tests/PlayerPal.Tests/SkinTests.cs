@@ -177,9 +177,12 @@ namespace PlayerPal.Tests
 		public void ModesToggleAsImagesAndLinksAndVolumeSets()
 		{
 			Player.Settings.Shuffle = Player.Settings.Repeat = Player.Settings.Mute = false;
-			string html = Click(Get(), "v$shuffleToggle");
+			string first = Get();
+			string html = Click(first, "v$shuffleToggle");
 			Assert.True(Player.Settings.Shuffle);
 			Assert.Contains("Shuffle is on", html);
+			Click(first, "v$shuffleToggle"); // a refresh posts the same page again
+			Assert.True(Player.Settings.Shuffle);
 			html = Link(html, "Shuffle is on");
 			Assert.False(Player.Settings.Shuffle);
 			html = Click(html, "v$repeatToggle");
