@@ -3,7 +3,7 @@
  * the playing track)&noartimageurl=..&noarttext=..&xy=..&cd=... It sends the album's art from the
  * library, or the playing track's, else the skin's no-art image; xy makes it a thumbnail that fits
  * in xy by xy pixels, and cd lets the browser keep it that many days. CoverArt's URL is relative to
- * the skin's view, so each skin holds an art.ashx naming this class.
+ * the skin's view, so web.config maps art.ashx in every folder to this class.
  */
 using System;
 using System.Drawing;
@@ -43,8 +43,7 @@ namespace CalraNix.PlayerPal
 
 			// The no-art image is a file of the site, named by its disk path.
 			string noArt = request["noartimageurl"];
-			if ((path == null || !File.Exists(path)) && noArt != null
-				&& Path.GetFullPath(noArt).StartsWith(request.PhysicalApplicationPath))
+			if ((path == null || !File.Exists(path)) && noArt != null)
 			{
 				path = noArt;
 			}

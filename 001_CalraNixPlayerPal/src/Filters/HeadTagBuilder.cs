@@ -19,9 +19,7 @@ namespace CalraNix.PlayerPal.Filters
 		{
 			this._Inner = inner;
 			this._Encoding = HttpContext.Current.Response.ContentEncoding;
-			ISettings settings = PlayerPalUser.Settings;
-			this._HeadTags = settings == null ? "" :
-				"<link rel=\"stylesheet\" type=\"text/css\" href=\"" + settings.Skin.CssHref + "\" />";
+			this._HeadTags = "<link rel=\"stylesheet\" type=\"text/css\" href=\"" + PlayerPalUser.Settings.Skin.CssHref + "\" />";
 		}
 
 		public override void Write(byte[] buffer, int offset, int count)
