@@ -624,7 +624,6 @@ namespace iTunes
 	#region PlayerPalPlugin.IPlayer
 
 	[Serializable] 
-	[LicenseProvider(typeof(XmlLicenseProvider))]
 	public class iTunesPlayer : LicensedMarshalByRefObject, PlayerPalPlugin.IPlayer, IPlugin
 	{
         iTunesAppClass _iTunes = null;

@@ -340,7 +340,11 @@ namespace PlayerPalServerWinFormVersion
 
         private static void LaunchPlayerPalInBrowser()
         {
-            string url = GetPlayerPalUrl("localhost");
+            OpenUrl(GetPlayerPalUrl("localhost"));
+        }
+
+        internal static void OpenUrl(string url)
+        {
             // Mono's shell opens no URL, so there xdg-open, the desktop's own opener, does.
             if (Environment.OSVersion.Platform == PlatformID.Unix)
                 System.Diagnostics.Process.Start("xdg-open", url);

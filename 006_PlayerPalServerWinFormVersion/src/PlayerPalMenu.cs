@@ -182,11 +182,7 @@ namespace PlayerPalServerWinFormVersion
 
         private void help_Click(object sender, EventArgs e)
         {
-            // Mono's shell opens no URL, so there xdg-open, the desktop's own opener, does.
-            if (Environment.OSVersion.Platform == PlatformID.Unix)
-                System.Diagnostics.Process.Start("xdg-open", "http://help.tunehelper.example/");
-            else
-                System.Diagnostics.Process.Start("http://help.tunehelper.example/");
+            Form1.OpenUrl("http://help.tunehelper.example/");
         }
                 
         private void _Menu_Popup(object sender, EventArgs e)

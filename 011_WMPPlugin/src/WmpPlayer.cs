@@ -118,8 +118,9 @@ namespace WMPPlugin
                 if (value == null)
                 {
                     // A null value switches playback to the playlist that WmpLibrary creates as
-                    // "PlayerPal Playlist".
-                    IWMPPlaylist p = WmpNativePlayer.Instance.playlistCollection.getByName("PlayerPal Playlist").Item(0);
+                    // "PlayerPal Playlist", created here when the library hasn't yet.
+                    IWMPPlaylistArray found = WmpNativePlayer.Instance.playlistCollection.getByName("PlayerPal Playlist");
+                    IWMPPlaylist p = found.count > 0 ? found.Item(0) : WmpNativePlayer.Instance.newPlaylist("PlayerPal Playlist");
                     WmpNativePlayer.Instance.currentPlaylist = p;
                 }
                 else

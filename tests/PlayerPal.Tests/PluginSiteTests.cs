@@ -24,10 +24,22 @@ namespace PlayerPal.Tests
 			readonly Controller _controller = new Controller();
 			public void Start() { _controller.Start(); }
 			public void Stop() { _controller.Stop(); }
-			public void RequestReload()
+			/// <summary>Tells the iTunes player plugin, in the plugins' domain, that iTunes quits.</summary>
+			public void QuitITunes()
 			{
 				Loader loader = (Loader)typeof(Controller).GetField("_Loader", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_controller);
-				loader._Reload = true;
+				AppDomain plugins = (AppDomain)typeof(Loader).GetField("_pluginAppDomain", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(loader);
+				plugins.DoCallBack(RaiseITunesQuitting);
+			}
+
+			static void RaiseITunesQuitting()
+			{
+				foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					Type manager = assembly.GetType("iTunes.iTunesApplicationManager");
+					EventHandler quitting = manager == null ? null : (EventHandler)manager.GetField("iTunesQuitting", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+					if (quitting != null) quitting(null, EventArgs.Empty);
+				}
 			}
 		}
 
@@ -96,11 +108,11 @@ namespace PlayerPal.Tests
 		[Fact]
 		public void ReloadRequestStartsFreshPluginsAndStopEndsThem()
 		{
-			Tray controller = Start("WMP");
+			Tray controller = Start("iTunes");
 			try
 			{
 				RemotePlayer.Instance.Settings.Volume = 10;
-				controller.RequestReload();
+				controller.QuitITunes();
 				int volume = 10;
 				for (int i = 0; i < 150 && volume == 10; i++)
 				{

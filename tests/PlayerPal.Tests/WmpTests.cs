@@ -179,6 +179,9 @@ namespace PlayerPal.Tests
 		[Fact]
 		public void PlaysThePlayerPalPlaylistWhenTheCurrentPlaylistIsCleared()
 		{
+			library.DeletePlaylist("PlayerPal Playlist");
+			player.CurrentPlaylist = null;
+			Assert.Equal("PlayerPal Playlist", player.CurrentPlaylist.Name);
 			IPlaylist ours = library.PlayerPalPlaylist(true, true);
 			Assert.Equal("PlayerPal Playlist", ours.Name);
 			ours.AddTrack(Urls[2]);
