@@ -193,6 +193,8 @@ namespace PlayerPal.Tests
 			html = Click(html, "v$muteToggle");
 			Assert.True(Player.Settings.Mute);
 			Assert.Contains("Mute is on", html);
+			html = Link(html, "Mute is on");
+			Assert.False(Player.Settings.Mute);
 			html = Choose(html, "v$volume", "30");
 			Assert.Equal(30, Player.Settings.Volume);
 			html = Click(html, "v$volumeButtons$ctl07");

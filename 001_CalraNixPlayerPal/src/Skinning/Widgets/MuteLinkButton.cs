@@ -1,6 +1,6 @@
 /*
  * A link button whose text, set at pre-render, shows the remote player's mute setting; its click
- * does nothing beyond the base link button.
+ * flips that setting, as the shuffle link does.
  */
 using System;
 using System.Web;
@@ -16,6 +16,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 
 		protected override void OnClick(EventArgs e) {
 			base.OnClick (e);
+			RemotePlayer.Instance.Settings.Mute = !RemotePlayer.Instance.Settings.Mute;
 		}
 
 		protected override void OnPreRender(EventArgs e) {
