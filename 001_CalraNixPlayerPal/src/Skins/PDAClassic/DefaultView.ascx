@@ -71,7 +71,7 @@ void Rebind(object sender, EventArgs e) { ((Control)sender).DataBind(); }
 <pp:SearchBar id="searchBar" runat="server" SearchTypeChoices="Albums,album:Tracks,track" TextBoxSize="20" RandomResultsToDisplay="1" />
 <uc:SearchBar id="quickSearch" runat="server" />
 <pp:A2Z id="a2z" runat="server" BrowseOptions="Album,albumtitlekey|Artist,albumartistkey" />
-<pp:Browser id="browser" runat="server" BrowseOptions="Artist,albumartistkey|Genre,genrekey|Year,year" Mode="dropdownlist" MaxTextLength="30" />
+<pp:Browser id="browser" runat="server" BrowseOptions="Artist,albumartistkey|Genre,genrekey" Mode="dropdownlist" MaxTextLength="30" />
 <pp:SearchResults id="albums" runat="server" SearchTypesToShow="album" ItemsPerPage="5" AutoSelectSingleItem="true" RepeatLayout="flow" OnSelectedIndexChanged="Rebind">
 <ItemTemplate>
 <pp:CoverArt id="art" runat="server" Size="Small" AlbumTitle='<%# Eval("albumtitle") %>' NoArtImageUrl="Images/noart.gif" ThumbnailXy="40" DaysToCache="7" CommandName="Select" />
