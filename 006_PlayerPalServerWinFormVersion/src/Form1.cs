@@ -206,7 +206,8 @@ namespace PlayerPalServerWinFormVersion
             {
                 MessageBox.Show("PlayerPal is already running on this PC.  Only one copy can run at a time.  The PlayerPal icon (round and blue with the white play triangle) should already be displayed in your Windows system tray.",
                     "PlayerPal is already running on this PC", MessageBoxButtons.OK);
-                    this.Close(); //Close this instance as it's already running.
+                    // Posted, so the close runs once Application.Run has shown the form.
+                    this.BeginInvoke(new MethodInvoker(this.Close)); //Close this instance as it's already running.
                 // Returning stops the tray, web server and controller from starting in the
                 // duplicate instance.
                 return;
