@@ -549,7 +549,7 @@ namespace iTunes
 			albumTitle = albumTitle.ToLower();
 
 			// Test each hit after dumping if it is a real album name match to the searched for album
-			for (int i=1; i <= trackCollection.Count;++i)
+			for (int i=1; trackCollection != null && i <= trackCollection.Count;++i)
 			{
 				IITTrack track = (IITTrack)trackCollection[i];
 				iTunesTrack iTrack = new iTunesTrack(track);
@@ -694,7 +694,8 @@ namespace iTunes
 			set
 			{
 				iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
-				iTunesPlaylist playlist = value as iTunesPlaylist;
+				// Null leaves the player on the "PlayerPal Playlist", emptied and selected.
+				iTunesPlaylist playlist = (value ?? new iTunesLibrary().PlayerPalPlaylist(true, true)) as iTunesPlaylist;
 				if (playlist == null)
 					return;
 				// iTunes plays from the current track's playlist, so a track of another playlist is

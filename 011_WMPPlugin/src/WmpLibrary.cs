@@ -97,7 +97,8 @@ namespace WMPPlugin
 
         public IPlaylist PlayerPalPlaylist(bool createIfMissing, bool empty)
         {
-            // WmpPlayer.CurrentPlaylist selects this playlist when it is set to null.
+            // This name differs from "PlayerPal_Playlist", which WmpPlayer.CurrentPlaylist looks
+            // up in the media collection.
             string name="PlayerPal Playlist";
 
             IPlaylist result = PlaylistNamed(name);

@@ -117,10 +117,9 @@ namespace WMPPlugin
             {
                 if (value == null)
                 {
-                    // A null value switches playback to the playlist that WmpLibrary creates as
-                    // "PlayerPal Playlist", created here when the library hasn't yet.
-                    IWMPPlaylistArray found = WmpNativePlayer.Instance.playlistCollection.getByName("PlayerPal Playlist");
-                    IWMPPlaylist p = found.count > 0 ? found.Item(0) : WmpNativePlayer.Instance.newPlaylist("PlayerPal Playlist");
+                    // A null value switches playback to the media-collection entry named
+                    // "PlayerPal_Playlist".
+                    IWMPPlaylist p = WmpNativePlayer.Instance.mediaCollection.getByName("PlayerPal_Playlist");
                     WmpNativePlayer.Instance.currentPlaylist = p;
                 }
                 else

@@ -138,6 +138,18 @@ namespace PlayerPal.Tests
 		}
 
 		[Fact]
+		public void ClearingTheCurrentPlaylistLeavesAnEmptyOne()
+		{
+			IPlaylist playlist = _library.PlayerPalPlaylist(true, true);
+			playlist.AddTracks(new[] { Url("Beta/1.mp3"), Url("Beta/2.mp3") });
+			_player.CurrentPlaylist = playlist;
+			_player.Controls.Play();
+			_player.Controls.Stop();
+			_player.CurrentPlaylist = null;
+			Assert.Equal(0, _player.CurrentPlaylist.Count);
+		}
+
+		[Fact]
 		public void AddsGenreArtistAndYearAndRemovesATrack()
 		{
 			IPlaylist playlist = _library.PlayerPalPlaylist(true, true);
@@ -165,6 +177,12 @@ namespace PlayerPal.Tests
 			Assert.Equal(new[] { "Alpha One", "Alpha Two", "Beta One", "Beta Two" }, Titles(_library.GetAll()));
 			Assert.Equal(Art, File.ReadAllBytes(_library.GetArtWorkUrl("Alpha")));
 			Assert.Null(_library.GetArtWorkUrl("Beta"));
+		}
+
+		[Fact]
+		public void NoArtForAnAlbumTheLibraryDoesNotHold()
+		{
+			Assert.Null(_library.GetArtWorkUrl("z Pls Register z"));
 		}
 	}
 }

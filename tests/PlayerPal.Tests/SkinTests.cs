@@ -236,8 +236,9 @@ namespace PlayerPal.Tests
 			Player.CurrentPlaylist = RemoteLibrary.Instance.GetAll();
 			html = Choose(Get(), "v$playlistBox", mix.Name);
 			Assert.Equal(1, Player.CurrentPlaylist.Count);
-			Click(html, "v$playlistControls$clearPlaylist");
+			html = Click(html, "v$playlistControls$clearPlaylist");
 			Assert.NotEqual(PlayState.Playing, Player.PlayState);
+			Assert.Contains("Playlist (0)", html);
 		}
 
 		[Fact]

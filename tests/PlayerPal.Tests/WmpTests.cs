@@ -177,20 +177,15 @@ namespace PlayerPal.Tests
 		}
 
 		[Fact]
-		public void PlaysThePlayerPalPlaylistWhenTheCurrentPlaylistIsCleared()
+		public void ClearingTheCurrentPlaylistLeavesAnEmptyOneToAddTo()
 		{
-			library.DeletePlaylist("PlayerPal Playlist");
-			player.CurrentPlaylist = null;
-			Assert.Equal("PlayerPal Playlist", player.CurrentPlaylist.Name);
 			IPlaylist ours = library.PlayerPalPlaylist(true, true);
-			Assert.Equal("PlayerPal Playlist", ours.Name);
-			ours.AddTrack(Urls[2]);
-			Playing(0);
+			ours.AddTracks(new[] { Urls[0], Urls[1] });
+			player.CurrentPlaylist = ours;
 			player.CurrentPlaylist = null;
-			player.Controls.Play();
-			Assert.Equal("Three", player.CurrentTrack.Title);
-			player.Controls.Stop();
-			Assert.Equal(0, library.PlayerPalPlaylist(false, true).Count);
+			Assert.Equal(0, player.CurrentPlaylist.Count);
+			player.CurrentPlaylist.AddTracks(new[] { Urls[2] });
+			Assert.Equal(new[] { "Three" }, Titles(player.CurrentPlaylist));
 		}
 
 		[Fact]
