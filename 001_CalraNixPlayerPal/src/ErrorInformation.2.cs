@@ -157,7 +157,7 @@ namespace CalraNix.PlayerPal
 		private static ErrorInformation AddStandardLinks (Exception ex, ErrorInformation errorInfo)
 		{
 			HyperLink errorReport = new HyperLink();
-			errorReport.NavigateUrl = "mailto:error@musicremote.example?subject=Report error " + System.Web.HttpContext.Current.Server.HtmlEncode(ex.Message) ;
+			errorReport.NavigateUrl = "mailto:error@musicremote.example?subject=Report error " + System.Web.HttpContext.Current.Server.HtmlEncode(ex != null ? ex.Message : "") ;
 			errorReport.ID = "error_report";
 			errorReport.Text = "Email error report to PlayerPal (using your mail client)";
 			errorInfo.Links.Add(errorReport);

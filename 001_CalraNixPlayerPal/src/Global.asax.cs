@@ -64,9 +64,17 @@ namespace CalraNix.PlayerPal
 			System.Globalization.CultureInfo culture = null;
 			if (Request.UserLanguages != null && Request.UserLanguages.GetLength(0) >= 1)
 			{ 
-				culture = new System.Globalization.CultureInfo(Request.UserLanguages.GetValue(0).ToString().ToLower()); 
+				// The language may carry a quality (";q=0.8") or name a culture this machine
+				// lacks; the latter falls back to en-gb, as a request without languages does.
+				try
+				{
+					culture = new System.Globalization.CultureInfo(Request.UserLanguages.GetValue(0).ToString().ToLower().Split(';')[0]); 
+				}
+				catch (ArgumentException)
+				{
+				}
 			}
-			else
+			if (culture == null)
 			{ 
 				culture = new System.Globalization.CultureInfo("en-gb"); 
 			}

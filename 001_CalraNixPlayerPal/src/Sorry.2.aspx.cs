@@ -26,7 +26,7 @@ namespace CalraNix.PlayerPal
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 
-			Exception ex = Server.GetLastError().GetBaseException();
+			Exception ex = Server.GetLastError() == null ? null : Server.GetLastError().GetBaseException();
 
 			ErrorInformation info = ErrorInformation.FromException(ex);
 

@@ -30,9 +30,9 @@ namespace CalraNix.PlayerPal
 	
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			// The page has to run while the error is still recorded for the request;
-			// GetBaseException returns the innermost exception.
-			Exception ex = Server.GetLastError().GetBaseException();
+			// The error is recorded only while the page runs for a failed request; requested
+			// directly there is none. GetBaseException returns the innermost exception.
+			Exception ex = Server.GetLastError() == null ? null : Server.GetLastError().GetBaseException();
 			ErrorInformation ei = ErrorInformation.FromException(ex);
 			// Newlines become <br>. These three texts go into the labels without encoding, so any
 			// markup in them is rendered.

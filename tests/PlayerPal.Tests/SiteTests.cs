@@ -72,10 +72,10 @@ namespace PlayerPal.Tests
 			return cookies;
 		}
 
-		string Get(string page, CookieContainer cookies = null, string form = null)
+		string Get(string page, CookieContainer cookies = null, string form = null, string language = null)
 		{
 			HttpStatusCode status;
-			return WebServerTests.Get(_site.Root + page, out status, cookies ?? Skinned(), form);
+			return WebServerTests.Get(_site.Root + page, out status, cookies ?? Skinned(), form, language);
 		}
 
 		[Fact]
@@ -146,6 +146,9 @@ namespace PlayerPal.Tests
 		public void AboutShowsTheCreditAndVersion()
 		{
 			Assert.Matches("written by CalraNix.*Version:1\\.0\\.0\\.0", Get("about.aspx"));
+			// A browser's first language may carry a quality or name a culture the machine lacks.
+			foreach (string language in new[] { "de;q=0.8", "x-klingon" })
+				Assert.Contains("written by CalraNix", Get("about.aspx", language: language));
 		}
 
 		[Fact]

@@ -40,10 +40,11 @@ void Page_Load(object sender, EventArgs e)
 			return port;
 		}
 
-		internal static string Get(string url, out HttpStatusCode status, CookieContainer cookies = null, string form = null)
+		internal static string Get(string url, out HttpStatusCode status, CookieContainer cookies = null, string form = null, string language = null)
 		{
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 			request.CookieContainer = cookies ?? new CookieContainer();
+			if (language != null) request.Headers["Accept-Language"] = language;
 			if (form != null)
 			{
 				byte[] body = Encoding.UTF8.GetBytes(form);

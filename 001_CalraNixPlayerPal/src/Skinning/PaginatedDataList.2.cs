@@ -425,13 +425,14 @@ namespace CalraNix.PlayerPal.Skinning
 			Trace.WriteLine("Inner datalist for control id " + this.ID + " is data binding.");
 			int pageCount = 0;
 			int currentPage = 0;
+			// With no pages the list binds to no items rather than keep its earlier data source.
+			_InnerDataList.DataSource = new object[0];
 
 			DataSource = GetPagedDataProvider();
 			if ( DataSource != null ) {
 				pageCount = DataSource.PageCount( ItemsPerPage );
 				// The page is clamped to 1..pageCount; for example a request for page 7 with 4
-				// pages shows page 4. With no pages, page and count both become 0 and the list
-				// keeps its earlier data source.
+				// pages shows page 4. With no pages, page and count both become 0.
 				if ( pageCount > 0 ) {
 					int currentPageRaw = _Pager1.CurrentPage;
 					if ( currentPageRaw < 1 ) {

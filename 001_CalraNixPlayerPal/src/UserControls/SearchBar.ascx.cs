@@ -87,8 +87,8 @@ namespace CalraNix.PlayerPal.UserControls
          // Blank text adds no word clauses, so the query matches every document of that type.
          if(queryText.Length > 0)
          {
-            // split the words up, and do a lucene add for each
-            string[] searchWords = GetSearchText().Split(' ');
+            // split the words up, skipping empty ones, and do a lucene add for each
+            string[] searchWords = GetSearchText().Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
             foreach(string single in searchWords)
             {
 				// Each word gets an inner OR'ed query over all fields,

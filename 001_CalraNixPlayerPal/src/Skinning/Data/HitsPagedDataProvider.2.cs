@@ -28,8 +28,8 @@ namespace CalraNix.PlayerPal.Skinning.Data
             int startIndex = CalculateStartIndex(page, itemsPerPage);
             int endIndex = CalculateEndIndex(page, itemsPerPage, hits.Length());
 
-            // The columns come from the first hit's fields only; a later hit with a field the
-            // first lacks would have no column to write into.
+            // The columns come from the first hit's fields; a later hit with a field the first
+            // lacks adds its column as it is copied.
             DataTable dt = new DataTable("hits");
             foreach (Field f in hits.Doc(0).fields)
             {
@@ -42,6 +42,7 @@ namespace CalraNix.PlayerPal.Skinning.Data
                 DataRow dr = dt.NewRow();
                 foreach (Field f in hits.Doc(i).fields)
                 {
+                if (!dt.Columns.Contains(f.Name())) dt.Columns.Add(f.Name());
                 dr[f.Name()] = f.StringValue();
                 }
                 dt.Rows.Add(dr);

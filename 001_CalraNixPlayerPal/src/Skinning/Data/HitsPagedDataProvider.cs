@@ -20,8 +20,9 @@ namespace CalraNix.PlayerPal.Skinning.Data
 		#region Implementation of IPagedDataProvider
 
 		/// <summary>
-		/// Returns null for null or empty hits. Columns come from the first hit's fields, and the
-		/// copy loop treats the end index as inclusive.
+		/// Returns null for null or empty hits. Columns come from the first hit's fields, and a field
+		/// that only a later hit holds gets its column as it is copied. The copy loop treats the end
+		/// index as inclusive.
 		/// </summary>
 		public System.Web.UI.WebControls.PagedDataSource GetPagedData(int page, int itemsPerPage) {
             if (hits == null || hits.Length() <= 0) return null;
@@ -36,7 +37,10 @@ namespace CalraNix.PlayerPal.Skinning.Data
 
             for (int i = start; i <= end; i++) {
                 DataRow row = pageTable.NewRow();
-                foreach (Lucene.Net.Documents.Field f in hits.Doc(i).fields) row[f.Name()] = f.StringValue(); 
+                foreach (Lucene.Net.Documents.Field f in hits.Doc(i).fields) {
+                    if (!pageTable.Columns.Contains(f.Name())) pageTable.Columns.Add(f.Name());
+                    row[f.Name()] = f.StringValue(); 
+                }
                 pageTable.Rows.Add(row);
             }
 

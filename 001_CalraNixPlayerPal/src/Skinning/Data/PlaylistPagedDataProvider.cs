@@ -64,8 +64,8 @@ namespace CalraNix.PlayerPal.Skinning.Data
             pagedData.DataSource = results;
 
             //The PagedDataSource class needs to know which page is shown, so 
-            //we need to set the CurrentPageIndex property. 
-            pagedData.CurrentPageIndex = page;
+            //we need to set the CurrentPageIndex property, which is 0-based while page is 1-based. 
+            pagedData.CurrentPageIndex = page - 1;
 
             return pagedData;
         }

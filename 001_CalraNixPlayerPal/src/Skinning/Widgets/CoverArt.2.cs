@@ -205,10 +205,12 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 
             // "current" takes art from the playing track; with nothing playing the AlbumTitle
             // branch is skipped too, so only the no-art options go out.
-            if (TrackSourceUrl.ToLower() == "current" &&
-                RemotePlayer.Instance.CurrentTrack != null)
+            if (TrackSourceUrl.ToLower() == "current")
             {
-                artUrl += "&tracksourceurl=" + HttpContext.Current.Server.UrlEncode(RemotePlayer.Instance.CurrentTrack.Url);
+                if (RemotePlayer.Instance.CurrentTrack != null)
+                {
+                    artUrl += "&tracksourceurl=" + HttpContext.Current.Server.UrlEncode(RemotePlayer.Instance.CurrentTrack.Url);
+                }
             }
             else if (TrackSourceUrl != string.Empty)
             {

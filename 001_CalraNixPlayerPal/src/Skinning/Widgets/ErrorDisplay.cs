@@ -33,10 +33,10 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 			{
 				// The stored item must be a WarningException, or the cast throws.
 				WarningException warning = (WarningException)System.Web.HttpContext.Current.Items[ContextCacheKeys.ErrorInfoKey];
-				// Only the mail subject is HTML-encoded; the message goes into the label as
-				// markup.
+				// The label text is emitted as markup, so the message is HTML-encoded like the mail
+				// subject.
 				string contactLink = "<a href=\"mailto:support@mail.example?subject=" + System.Web.HttpContext.Current.Server.HtmlEncode("About the warning " + warning.Message) + "\">Email PlayerPal about this.</a>";
-				_MessageLabel.Text = "<br><br>" + warning.Message + "<br>"+ contactLink  + "<br><br>";
+				_MessageLabel.Text = "<br><br>" + System.Web.HttpContext.Current.Server.HtmlEncode(warning.Message) + "<br>"+ contactLink  + "<br><br>";
 					
 			}	
 			else

@@ -96,7 +96,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 			if ( CommandName != string.Empty ) {
 				writer.WriteAttribute("Href", this.Page.GetPostBackClientHyperlink(this, CommandName ) );
 			}	
-			writer.WriteEndTag("AREA");
+			writer.Write(HtmlTextWriter.SelfClosingTagEnd);
 		}
 		/// <summary>
 		/// The page must derive from BasePage; on any other page the cast yields null and DoCommand

@@ -37,7 +37,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 			// pre-render shows the new state rather than the old one.
 			Monitor monitor = new Monitor();
 			System.Diagnostics.Trace.WriteLine(RemotePlayer.Instance.PlayState);
-			if (RemotePlayer.Instance.PlayState == PlayState.Playing)
+			if (IsPlaying)
 			{
 				RemotePlayer.Instance.Controls.Pause();
 				monitor.SleepUntilStateIs(PlayState.Paused, 3);

@@ -34,9 +34,9 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 
 				Monitor m = new Monitor();
 
-				// Only Playing leads to Pause. Every other state, including the buffering-like
-				// states that IsPlaying shows as active, leads to Play.
-				if(RemotePlayer.Instance.PlayState == PlayState.Playing)
+				// The states that IsPlaying shows as active, with the pause image, lead to Pause;
+				// every other state leads to Play.
+				if(IsPlaying)
 				{
 					RemotePlayer.Instance.Controls.Pause();
 					// The wait comes before rendering because OnPreRender runs after this click

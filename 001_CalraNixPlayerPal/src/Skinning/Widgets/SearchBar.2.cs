@@ -223,8 +223,8 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 			if (_TextBox.Text.Trim().Length > 0)
 			{
 				// Each space-separated word must match, as a prefix, in at least one field.
-				// Consecutive spaces yield empty words.
-				foreach (string word in _TextBox.Text.Split(' '))
+				// Consecutive spaces yield no empty words.
+				foreach (string word in _TextBox.Text.Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries))
 				{
 					BooleanQuery fieldOrs = new BooleanQuery();
 					// Fields stays null for a type other than album or track, which fails here

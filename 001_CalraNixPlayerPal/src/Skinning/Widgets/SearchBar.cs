@@ -255,11 +255,11 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
             BooleanQuery searchTerm = new BooleanQuery();
             if (_TextBox.Text.Trim().Length > 0)
             {
-                // The text is split on single spaces, and each word's inner query ORs prefix
-                // matches over the fields. Adding it as required means every word must match
-                // somewhere. For example, "blue mon" with album finds albums where "blue" prefixes
-                // the title, artist, author, year or genre, and "mon" does too.
-                string[] split = _TextBox.Text.Split(' ');
+                // The text is split on spaces, skipping empty words, and each word's inner query
+                // ORs prefix matches over the fields. Adding it as required means every word must
+                // match somewhere. For example, "blue mon" with album finds albums where "blue"
+                // prefixes the title, artist, author, year or genre, and "mon" does too.
+                string[] split = _TextBox.Text.Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string term in split)
                 {
                     BooleanQuery singleTerm = new BooleanQuery();
