@@ -287,9 +287,13 @@ namespace iTunes
             // empty string when that file does not exist.
             if (name.StartsWith("playerpal_"))
             {
-                // Goes through the "sourceurl" case below to get the track's file path.
-                string path = System.IO.Path.GetDirectoryName(GetItemInfo("SourceURL"));
-                path = path + "\\folder.jpg";
+                // Goes through the "sourceurl" case below to get the track's file path, which is
+                // empty for a track that is no file, such as a stream.
+                string path = GetItemInfo("SourceURL");
+                if (path.Length > 0)
+                {
+                    path = System.IO.Path.GetDirectoryName(path) + "\\folder.jpg";
+                }
                 if (!File.Exists(path))
                 {
                     path = "";

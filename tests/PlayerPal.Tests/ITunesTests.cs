@@ -180,6 +180,14 @@ namespace PlayerPal.Tests
 		}
 
 		[Fact]
+		public void NoArtForATrackThatIsNoFile()
+		{
+			File.AppendAllText(Path.Combine(_dir, "library.txt"), string.Join("\t", "", "Radio", "Cid", "Live", "Talk", 2000, 1, 0, "2008-03-01"));
+			typeof(iTunesApplicationManager).GetField("_realiTunes", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			Assert.Equal("", _library.GetAll()[4].GetItemInfo("PlayerPal_LargeArt"));
+		}
+
+		[Fact]
 		public void NoArtForAnAlbumTheLibraryDoesNotHold()
 		{
 			Assert.Null(_library.GetArtWorkUrl("z Pls Register z"));
