@@ -38,8 +38,9 @@ namespace LuceneUtils {
                 return searchText;
             }
 
-            // Split the words in the search box, into an string array
-            string[] terms = searchText.Split(' ');
+            // Split the words in the search box, into an string array, skipping the empty words
+            // that repeated spaces leave
+            string[] terms = searchText.Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
 
             // Temporary Boolean variable so we know whether or not to 
             // prepend or append the search query with the modifier
@@ -72,9 +73,9 @@ namespace LuceneUtils {
                 }
 
                 // Determine whether we should validate our terms, or use them as given
-                if (word.IndexOf('"') > -1) {
-                    // Any quote in a word flips the state, so a word with two quotes such as
-                    // "\"x\"" flips it only once.
+                if (word.Split('"').Length % 2 == 0) {
+                    // A word with an odd number of quotes opens or closes a phrase; one with two,
+                    // such as "\"x\"", is a whole phrase and leaves the state as it was.
                     allowedToProcess = !allowedToProcess;
                 }
             }
@@ -116,11 +117,12 @@ namespace LuceneUtils {
         }
 
         /// <summary>
-        /// Escapes the following operators: * " : ? ! ( ) { } [ ] ^ ~ && || +
+        /// Escapes the following operators: \ * " : ? ! ( ) { } [ ] ^ ~ && || +
         /// </summary>
         public static string EscapeSearchOperators(string searchString) {
-            // The order matters: the backslashes added by the steps after this one are never
-            // themselves escaped, and backslashes already in the input are not escaped either.
+            // The order matters: backslashes already in the input are escaped first, and the
+            // backslashes added by the steps after that are never themselves escaped.
+            searchString = searchString.Replace("\\", "\\\\");
             searchString = EscapeAsterisk(searchString);
             searchString = EscapeQuotes(searchString);
             searchString = EscapeColon(searchString);
