@@ -129,9 +129,9 @@ namespace PlayerPalSearchIndexPlugin
                 bool doBuild = false;
                 lock (this)
                 {
-                    // A request is only taken while the status is not Unknown. Build sets Indexing
-                    // before _DoBuild, and IndexUpdated resets Unknown after each build.
-                    if (_DoBuild && Status != IndexingStatus.Unknown)
+                    // A request is taken whatever the status: one made during a build is still
+                    // pending when that build's IndexUpdated resets the status to Unknown.
+                    if (_DoBuild)
                     {
                         _Status = IndexingStatus.Indexing;
                         _DoBuild = false;
@@ -151,7 +151,16 @@ namespace PlayerPalSearchIndexPlugin
                     incremental = _DoIncrementalBuild;
                 }
 
-                BuildLuceneIndex(incremental);
+                try
+                {
+                    BuildLuceneIndex(incremental);
+                }
+                catch (Exception ex)
+                {
+                    // A failed build leaves the worker waiting for the next request.
+                    _Status = IndexingStatus.Unknown;
+                    logger.LogException(LogLevel.Error, "Lucene index build failed.", ex);
+                }
             }
         }
 
@@ -366,11 +375,12 @@ namespace PlayerPalSearchIndexPlugin
             {
                 // The previous build's start time is the cutoff for incremental builds. The
                 // one-second pause makes the new start time strictly later than anything acquired
-                // during the previous build.
+                // during the previous build. It is saved only once the build has succeeded, so a
+                // failed build leaves the cutoff where it was.
                 DateTime newerThan = BuildStarted;
 
                 Thread.Sleep(1000);
-                BuildStarted = DateTime.Now;
+                DateTime started = DateTime.Now;
 				
                 foreach (ILibrary library in Libraries)
                 {
@@ -385,6 +395,7 @@ namespace PlayerPalSearchIndexPlugin
                 } // foreach Library in Libraries
 
                 writer.Optimize();
+                BuildStarted = started;
                                 
                 IndexUpdated(this, new IndexUpdatedEventArgs(newBuilt.FullName, DateTime.Now));
 
@@ -397,17 +408,21 @@ namespace PlayerPalSearchIndexPlugin
                 {
                     logger.Warn("App is blocking.  Waiting then re-calling");
                     Thread.Sleep(2000);
-                    // Retries with no limit on attempts. Other COM errors are swallowed, which
-                    // leaves the status at Indexing.
+                    // Retries with no limit on attempts. Other COM errors go on to the worker,
+                    // which logs them and resets the status.
                     BuildLuceneIndex(incremental);
+                }
+                else
+                {
+                    throw;
                 }
             }
             catch (Exception ex)
             {
                 _Status = IndexingStatus.Unknown;
                 logger.LogException(LogLevel.Error, "Exception while trying to build Lucene Index.", ex);
-                // The status is reset to Unknown before rethrowing. Note that BuilderThread only
-                // takes new requests while the status is not Unknown.
+                // The status is reset to Unknown before rethrowing to BuilderThread, which then
+                // waits for the next request.
                 throw;
             }
             finally
@@ -514,8 +529,13 @@ namespace PlayerPalSearchIndexPlugin
                         // Handle that busy exception and try agian a moment later.
                         if (IsAppBlocking(comEx))
                         {
-                            // The track that hit the busy error is skipped, not retried.
+                            // The track that hit the busy error is tried again.
                             Thread.Sleep(2000);
+                            i--;
+                        }
+                        else
+                        {
+                            logger.ErrorException("Failed to add document to index", comEx);
                         }
                     }
                     catch (Exception ex)
@@ -741,7 +761,9 @@ namespace PlayerPalSearchIndexPlugin
                 }
                 if (data == null)
                 {
+                    // A field can't hold null, so the track is indexed with an empty value.
                     logger.Debug("GetFieldValueFrom: " + sField + " returned NULL data from item.");
+                    data = "";
                 }
             }
             catch (Exception ex)

@@ -44,6 +44,30 @@ namespace PlayerPal.Tests
 			}
 		}
 
+		/// <summary>The library, but GetAll throws Failure while it is set.</summary>
+		public class FailingLibrary : MarshalByRefObject, ILibrary
+		{
+			readonly ILibrary _library;
+			public Exception Failure;
+			public FailingLibrary(ILibrary library) { _library = library; }
+			public IPlaylist GetAll() { if (Failure != null) throw Failure; return _library.GetAll(); }
+			public int Count => _library.Count;
+			public IPlaylist[] Playlists { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+			public string[] PlaylistNames => throw new NotImplementedException();
+			public ITrack Add(string trackUrl) => throw new NotImplementedException();
+			public IPlaylist GetByAlbum(string albumTitle) => throw new NotImplementedException();
+			public IPlaylist GetByAttribute(string attributeName, string attributeValue) => throw new NotImplementedException();
+			public IPlaylist GetByAuthor(string author) => throw new NotImplementedException();
+			public IPlaylist GetByGenre(string genre) => throw new NotImplementedException();
+			public IPlaylist PlaylistNamed(string name) => throw new NotImplementedException();
+			public IPlaylist NewPlaylist(string name) => throw new NotImplementedException();
+			public IPlaylist PlayerPalPlaylist(bool createIfMissing, bool empty) => throw new NotImplementedException();
+			public void DeletePlaylist(string name) => throw new NotImplementedException();
+			public string GetArtWorkUrl(string albumTitle) => throw new NotImplementedException();
+			public void Remove(ITrack track, bool delete) => throw new NotImplementedException();
+			public System.Collections.ArrayList GetAttributeStrings(string attributeName, string mediaType) => throw new NotImplementedException();
+		}
+
 		readonly string folder = Path.Combine(Path.GetTempPath(), "index-" + Guid.NewGuid().ToString("N"));
 		readonly PluginHost host;
 		readonly ILibrary library;
@@ -73,9 +97,9 @@ namespace PlayerPal.Tests
 			Directory.Delete(folder, true);
 		}
 
-		ISearchIndex Start()
+		ISearchIndex Start(ILibrary from = null)
 		{
-			ISearchIndex index = host.Start(folder, library);
+			ISearchIndex index = host.Start(folder, from ?? library);
 			started.Add(index);
 			return index;
 		}
@@ -145,6 +169,40 @@ namespace PlayerPal.Tests
 			Assert.Equal(new[] { "track", "album" }, Values(index, "type", "titlekey", "New One"));
 			Assert.Equal(13, Values(index, "titlekey", "type", "track").Length);
 			Assert.Single(Directory.GetDirectories(Path.Combine(folder, "SearchIndex")));
+		}
+
+		[Fact]
+		public void ABuildAskedForDuringABuildRunsAfterIt()
+		{
+			ISearchIndex index = Start();
+			index.BuildFull();
+			Thread.Sleep(300);
+			index.BuildIncremental();
+			HashSet<DateTime> builds = new HashSet<DateTime>();
+			for (int i = 0; i < 60; i++, Thread.Sleep(100))
+				builds.Add(index.LastBuilt);
+			builds.Remove(DateTime.MinValue);
+			Assert.Equal(2, builds.Count);
+			Assert.Equal(IndexingStatus.Idle, index.Status);
+		}
+
+		[Fact]
+		public void AFailedBuildKeepsTheCutoffAndTheNextBuildRuns()
+		{
+			FailingLibrary failing = new FailingLibrary(library);
+			ISearchIndex index = Built(Start(failing));
+			Thread.Sleep(1000);
+			library.Add(Path.Combine(folder, "music", "New One.mp3"));
+			foreach (Exception failure in new Exception[] { new System.Runtime.InteropServices.COMException("Broken", -1), new IOException("Broken") })
+			{
+				failing.Failure = failure;
+				index.BuildIncremental();
+				WaitWhileIndexing(index);
+			}
+			failing.Failure = null;
+			index.BuildIncremental();
+			WaitWhileIndexing(index);
+			Assert.Equal(new[] { "track", "album" }, Values(index, "type", "titlekey", "New One"));
 		}
 
 		[Fact]
