@@ -129,11 +129,13 @@ namespace PlayerPal.Tests
 		public void QueryConstructorBuildsQueriesThatFindTheirText()
 		{
 			Assert.Equal("+red +\"big car\"", QueryConstructor.ToAllQuery("red \"big car\""));
+			Assert.Equal("+\"red\" +big +car", QueryConstructor.ToAllQuery(" \"red\" big  car"));
 			Assert.Equal("inv* colour*", QueryConstructor.ToAsteriskQuery("inv colour"));
 			Assert.Equal("colour~", QueryConstructor.ToFuzzyQuery("colour"));
 			Assert.Equal(@"a\:b \(c\) \+d \&\& e\*", QueryConstructor.EscapeSearchOperators("a:b (c) +d && e*"));
 			string keyword = QueryConstructor.KeywordQuery("title", "Rock \"Live\"");
 			Assert.Equal("title:\"Rock \\\"Live\\\"\"", keyword);
+			Assert.Equal("title:\"AC\\\\\"", QueryConstructor.KeywordQuery("title", "AC\\"));
 
 			EasyIndexSearcher searcher = new EasyIndexSearcher(_path);
 			try
@@ -182,7 +184,10 @@ namespace PlayerPal.Tests
 			{
 				Assert.Equal(new[] { "Blue Suede Shoes", "Blue Moon" }, Titles(searcher.Search(copy.Query, copy.Sort)));
 				// An exact keyword search asks for the type and the whole stored value.
-				SearchDefinition keyword = new SearchDefinition(new KeywordSearch("track", "albumartistkey", "Elvis"));
+				stream = new MemoryStream();
+				formatter.Serialize(stream, new SearchDefinition(new KeywordSearch("track", "albumartistkey", "Elvis")));
+				stream.Position = 0;
+				SearchDefinition keyword = (SearchDefinition)formatter.Deserialize(stream);
 				Assert.Equal(new[] { "Blue Moon" }, Titles(searcher.Search(keyword.Query, keyword.Sort)));
 			}
 			finally
