@@ -437,9 +437,7 @@ namespace PlayerPalServerWinFormVersion
                 System.Net.IPAddress[] ips = System.Net.Dns.GetHostByName(hostname).AddressList;
                 foreach (System.Net.IPAddress ip in ips)
                 {
-                    // Assignment, not append: only the last address in the list appears in the
-                    // hover text.
-                    ipDetails = "\n" + GetPlayerPalUrl(ip.ToString());
+                    ipDetails += "\n" + GetPlayerPalUrl(ip.ToString());
                 }
             }
             catch(Exception)
