@@ -33,9 +33,15 @@ namespace PlayerPal.Tests
 			});
 			Environment.SetEnvironmentVariable("PLAYERPAL_MUSIC_LIBRARY", Path.Combine(_dir, "library.txt"));
 			// A fresh iTunes for each test: the plugin keeps one per AppDomain.
-			typeof(iTunesApplicationManager).GetField("_realiTunes", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			FreshiTunes();
 			_library.Start(new PluginSettings(_dir, false));
 			_player.Start(new PluginSettings(_dir, false));
+		}
+
+		/// <summary>The stand-in iTunes is made anew, from the library file, on its next use.</summary>
+		static void FreshiTunes()
+		{
+			typeof(iTunesApplicationManager).GetField("_realiTunes", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
 		string Line(string file, string name, string artist, string album, string genre, int year, int number, int seconds)
@@ -183,7 +189,7 @@ namespace PlayerPal.Tests
 		public void NoArtForATrackThatIsNoFile()
 		{
 			File.AppendAllText(Path.Combine(_dir, "library.txt"), string.Join("\t", "", "Radio", "Cid", "Live", "Talk", 2000, 1, 0, "2008-03-01"));
-			typeof(iTunesApplicationManager).GetField("_realiTunes", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			FreshiTunes();
 			Assert.Equal("", _library.GetAll()[4].GetItemInfo("PlayerPal_LargeArt"));
 		}
 

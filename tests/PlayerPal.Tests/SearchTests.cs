@@ -163,6 +163,16 @@ namespace PlayerPal.Tests
 			}
 		}
 
+		/// <summary>The definition after a trip through the formatter that remoting uses.</summary>
+		static SearchDefinition RoundTrip(SearchDefinition definition)
+		{
+			BinaryFormatter formatter = new BinaryFormatter();
+			MemoryStream stream = new MemoryStream();
+			formatter.Serialize(stream, definition);
+			stream.Position = 0;
+			return (SearchDefinition)formatter.Deserialize(stream);
+		}
+
 		[Fact]
 		public void SearchDefinitionSurvivesSerializationAndStillSearches()
 		{
@@ -171,11 +181,7 @@ namespace PlayerPal.Tests
 			query.Add(new TermQuery(new Term("type", "track")), true, false);
 			SearchDefinition definition = new SearchDefinition(query, "track", new Sort("titlekey", true));
 
-			BinaryFormatter formatter = new BinaryFormatter();
-			MemoryStream stream = new MemoryStream();
-			formatter.Serialize(stream, definition);
-			stream.Position = 0;
-			SearchDefinition copy = (SearchDefinition)formatter.Deserialize(stream);
+			SearchDefinition copy = RoundTrip(definition);
 
 			Assert.Equal(definition.UniqueId, copy.UniqueId);
 			Assert.Equal("+title:blue* +type:track", copy.Query.ToString());
@@ -184,10 +190,7 @@ namespace PlayerPal.Tests
 			{
 				Assert.Equal(new[] { "Blue Suede Shoes", "Blue Moon" }, Titles(searcher.Search(copy.Query, copy.Sort)));
 				// An exact keyword search asks for the type and the whole stored value.
-				stream = new MemoryStream();
-				formatter.Serialize(stream, new SearchDefinition(new KeywordSearch("track", "albumartistkey", "Elvis")));
-				stream.Position = 0;
-				SearchDefinition keyword = (SearchDefinition)formatter.Deserialize(stream);
+				SearchDefinition keyword = RoundTrip(new SearchDefinition(new KeywordSearch("track", "albumartistkey", "Elvis")));
 				Assert.Equal(new[] { "Blue Moon" }, Titles(searcher.Search(keyword.Query, keyword.Sort)));
 			}
 			finally
