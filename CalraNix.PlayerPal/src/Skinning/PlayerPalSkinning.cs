@@ -31,8 +31,7 @@ namespace CalraNix.PlayerPal.Skinning
             get 
             {
                 // Null when the response filter is not a HeadTagBuilder.
-                HeadTagBuilder b = Page.Response.Filter as HeadTagBuilder;
-                return b;
+                return Page.Response.Filter as HeadTagBuilder;
             }
         }
 
@@ -106,8 +105,7 @@ namespace CalraNix.PlayerPal.Skinning
             {
                 // Keeps the URL up to and including its last slash, so a URL ending in
                 // /app/Default.aspx yields one ending in /app/.
-                string s = Request.Url.AbsoluteUri.Substring (0, Request.Url.AbsoluteUri.LastIndexOf ("/") + 1);
-                return s;
+                return Request.Url.AbsoluteUri.Substring (0, Request.Url.AbsoluteUri.LastIndexOf ("/") + 1);
             }
         }
 
@@ -464,7 +462,7 @@ namespace CalraNix.PlayerPal.Skinning
             // Without the drop-down, the selected page number is shown as plain text instead.
             _CurrentPage.Text = ShowPageDropDownList ? "" : _ddl.SelectedValue;
             _l1.Text = " of " + PageCount.ToString() + " ";
-            _panel.Visible = (PageCount > 1 ? true : false);
+            _panel.Visible = PageCount > 1;
         }
 
         public int CurrentPage
@@ -476,8 +474,7 @@ namespace CalraNix.PlayerPal.Skinning
                 System.Diagnostics.Trace.WriteLine ("Control " + this.ID + " GET current page view state is " + this.ViewState["_current_page_"] + " (viewstate count is " + this.ViewState.Keys.Count + ")");
 
                 // A missing value reads as 0, meaning unset.
-                int oldpage = (ViewState["_current_page_"] == null ? 0 : int.Parse (ViewState["_current_page_"].ToString ()));
-                return oldpage;
+                return (ViewState["_current_page_"] == null ? 0 : int.Parse (ViewState["_current_page_"].ToString ()));
             }
             set
             {
