@@ -36,18 +36,18 @@ namespace CalraNix.PlayerPal.Skinning.Data
 				// The default sort assumes the table has a column named value.
 				_Sort = "value ASC";
 			}
-			PagedDataSource _PagedDataSource = new PagedDataSource();
+			PagedDataSource pagedData = new PagedDataSource();
 			
-			_PagedDataSource.AllowPaging = true;
-			_PagedDataSource.PageSize = itemsPerPage;
+			pagedData.AllowPaging = true;
+			pagedData.PageSize = itemsPerPage;
 
 			DataView view = new DataView(_Collector.UniqueValues);
 			view.Sort = _Sort;
-			_PagedDataSource.DataSource = view;
+			pagedData.DataSource = view;
 			// Callers count pages from 1 and PagedDataSource counts from 0, so page 1 maps to
 			// index 0.
-			_PagedDataSource.CurrentPageIndex = page - 1;
-			return _PagedDataSource;
+			pagedData.CurrentPageIndex = page - 1;
+			return pagedData;
 		}
 
 		public int PageCount(int itemsPerPage)

@@ -24,13 +24,13 @@ namespace CalraNix.PlayerPal.Skinning.Data
             // Both indexes are inclusive, so the page holds endIndex - startIndex + 1 playlists.
             int endIndex = CalculateEndIndex(page, itemsPerPage, playlists.Length);
 
-            IPlaylist[] prams = new IPlaylist[endIndex - startIndex + 1];
+            IPlaylist[] pagePlaylists = new IPlaylist[endIndex - startIndex + 1];
             int j = 0;
             for (int i = startIndex; i <= endIndex; i++)
             {
                 IPlaylist playlist = playlists[i];
                 System.Diagnostics.Trace.WriteLine(playlist.Name);
-                prams[j] = playlist;
+                pagePlaylists[j] = playlist;
                 j++;
             }
 
@@ -41,7 +41,7 @@ namespace CalraNix.PlayerPal.Skinning.Data
             // VirtualCount is the total number of playlists, while DataSource holds only this page.
             pagedData.VirtualCount = playlists.Length;
             pagedData.PageSize = itemsPerPage;
-            pagedData.DataSource = prams;
+            pagedData.DataSource = pagePlaylists;
 
             return pagedData;
         }
