@@ -12,7 +12,7 @@ namespace CalraNix.PlayerPal.Skinning
 	{
 		private bool _IsOn = false;
 		private string _OnImageUrl;
-		private string _OffMutedImageUrl;
+		private string _OffImageUrl;
 
 		public ToggleButton()
 		{
@@ -47,8 +47,8 @@ namespace CalraNix.PlayerPal.Skinning
 
 		public virtual string OffImageUrl
 		{
-			get {  return _OffMutedImageUrl;	}
-			set{	_OffMutedImageUrl = value; }
+			get {  return _OffImageUrl;	}
+			set{	_OffImageUrl = value; }
 		}
       
 		override protected void OnPreRender(EventArgs e)

@@ -52,7 +52,7 @@ namespace CalraNix.PlayerPal.Skinning
 		private bool _IsOn;
 
 		private string _OnImageUrl;
-		private string _OffMutedImageUrl;
+		private string _OffImageUrl;
 
 
 		public virtual string OnImageUrl
@@ -63,8 +63,8 @@ namespace CalraNix.PlayerPal.Skinning
 
 		public virtual string OffImageUrl
 		{
-			get{return _OffMutedImageUrl;}
-			set{_OffMutedImageUrl = value;}
+			get{return _OffImageUrl;}
+			set{_OffImageUrl = value;}
 		}
 	}
 }
