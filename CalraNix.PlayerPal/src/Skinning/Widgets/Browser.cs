@@ -127,9 +127,9 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 
             foreach (DataRowView r in dv)
             {
-                string value1 = (string)r["value"];
-                string count1 = r["count"].ToString();
-                string text = value1;
+                string value = (string)r["value"];
+                string count = r["count"].ToString();
+                string text = value;
 
                 // For example, with MaxTextLength 10, a long album artist is cut by
                 // StringUtils.Trim with ".." and then " (3)" is added. The item's value keeps the
@@ -139,9 +139,9 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
                     text = StringUtils.Trim(text, MaxTextLength, "..");
                 }
 
-                text += " (" + count1 + ")";
+                text += " (" + count + ")";
 
-                li.Add(new ListItem(text, value1));
+                li.Add(new ListItem(text, value));
             }
 
             // The "All" count is the number of distinct values, not the number of albums: three

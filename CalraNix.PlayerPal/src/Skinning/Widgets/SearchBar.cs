@@ -140,14 +140,14 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
             string[] options = SearchTypeChoices.Split(':');
             foreach (string option in options)
             {
-                string[] a = option.Split(',');                
+                string[] choiceParts = option.Split(',');                
                 // A pair without exactly one comma makes the whole control fail to build rather
                 // than being skipped.
-                if (a.Length !=2)
+                if (choiceParts.Length !=2)
                 {
                     throw new ArgumentException("The SearchTypeChoices argument is wrong.  Please correct it.");
                 }
-                _RestrictionList.Items.Add(new ListItem(a[0], a[1]));
+                _RestrictionList.Items.Add(new ListItem(choiceParts[0], choiceParts[1]));
             }
             _RestrictionList.SelectedIndexChanged += new EventHandler(_RestrictionList_SelectedIndexChanged);
             _RestrictionList.ID = "srl";
@@ -265,18 +265,18 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
                     BooleanQuery singleTerm = new BooleanQuery();
                     foreach (string field in primaryFields)
                     {
-                        PrefixQuery tq = new PrefixQuery(new Term(field, term));
-                        singleTerm.Add(tq, false, false);
+                        PrefixQuery pq = new PrefixQuery(new Term(field, term));
+                        singleTerm.Add(pq, false, false);
                     }
                     searchTerm.Add(singleTerm, true,false);
                 }
             }            
 
             //NOTE:If you change this, make sure to fix the code in DoRandomSearch() that runs when you press the random search widget!
-            TermQuery boostType = new TermQuery(new Term("type", searchType));            
+            TermQuery typeQuery = new TermQuery(new Term("type", searchType));            
             // This clause is required as well. With blank text it is the only clause, so the
             // search returns every document of the selected type.
-            searchTerm.Add(boostType, true, false);
+            searchTerm.Add(typeQuery, true, false);
 
             bp.SearchRequested(this, new SearchDefinition(searchTerm, searchType));            
         }
