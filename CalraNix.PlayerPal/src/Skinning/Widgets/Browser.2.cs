@@ -107,7 +107,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
             }
         }
 
-        private void _ListBox_SelectedIndexChanged(object sender, EventArgs e)
+        private void _ValueList_SelectedIndexChanged(object sender, EventArgs e)
         {
             DoSearch();
         }
@@ -169,7 +169,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
                 _BrowseField.Items.Add(new ListItem(browseOptionPieces[0], browseOptionPieces[1]));
             }
 
-            _BrowseField.SelectedIndexChanged += new EventHandler(_DropDownList_SelectedIndexChanged);
+            _BrowseField.SelectedIndexChanged += new EventHandler(_BrowseField_SelectedIndexChanged);
 
             Controls.Add(_BrowseField);
 
@@ -197,7 +197,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
             // search waits for the click.
             _ValueList.AutoPostBack = !ShowGoButton;
             Controls.Add(_ValueList);
-            _ValueList.SelectedIndexChanged += new EventHandler(_ListBox_SelectedIndexChanged);
+            _ValueList.SelectedIndexChanged += new EventHandler(_ValueList_SelectedIndexChanged);
 
             if (ShowGoButton)
             {
@@ -243,7 +243,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
         }
         #endregion
 
-        private void _DropDownList_SelectedIndexChanged(object sender, EventArgs e)
+        private void _BrowseField_SelectedIndexChanged(object sender, EventArgs e)
         {
             DataBindValues();
             // The list was just rebound, so "All" is selected before searching.

@@ -102,7 +102,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
             }
         }
 
-        private void _ListBox_SelectedIndexChanged(object sender, EventArgs e)
+        private void _ValueList_SelectedIndexChanged(object sender, EventArgs e)
         {
             DoSearch();
         }
@@ -174,7 +174,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
                 _BrowseField.Items.Add(new ListItem(allParts[0], allParts[1]));
             }
 
-            _BrowseField.SelectedIndexChanged += new EventHandler(_DropDownList_SelectedIndexChanged);
+            _BrowseField.SelectedIndexChanged += new EventHandler(_BrowseField_SelectedIndexChanged);
 
             Controls.Add(_BrowseField);
 
@@ -205,7 +205,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 
             Controls.Add(_ValueList);
 
-            _ValueList.SelectedIndexChanged += new EventHandler(_ListBox_SelectedIndexChanged);
+            _ValueList.SelectedIndexChanged += new EventHandler(_ValueList_SelectedIndexChanged);
 
             if (ShowGoButton)
             {
@@ -250,7 +250,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
         /// A new browse field means the old values no longer apply. The values are rebound for the
         /// new field, and all albums are searched, sorted by that field.
         /// </summary>
-        private void _DropDownList_SelectedIndexChanged(object sender, EventArgs e)
+        private void _BrowseField_SelectedIndexChanged(object sender, EventArgs e)
         {
             DataBindValues();
 
