@@ -46,8 +46,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 			}
 
 			// A missing item gives null, and the repeater renders no items.
-			object data = this.Context.Items[KeyName];
-			this.DataSource = data;
+			this.DataSource = this.Context.Items[KeyName];
 			this.DataBind();
 		}
 		#endregion

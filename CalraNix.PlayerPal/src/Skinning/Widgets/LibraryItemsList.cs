@@ -76,8 +76,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 				arrangedHits=IndexSearcherSingleton.Instance.Search (bq);
 			
 			}
-			HitsPagedDataProvider prov=new HitsPagedDataProvider (arrangedHits);
-			return prov;
+			return new HitsPagedDataProvider (arrangedHits);
 		}
 
 		public string MediaType {

@@ -47,8 +47,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 				int currentPage = Page.IsPostBack ? Pager.CurrentPage : 1;
 				if((currentPlayingTrack / this.ItemsPerPage) == (currentPage - 1))
 				{
-					int selectedIndex = currentPlayingTrack % this.ItemsPerPage;
-					this.SelectedIndex = selectedIndex;
+					this.SelectedIndex = currentPlayingTrack % this.ItemsPerPage;
 				}
 				else
 				{

@@ -35,8 +35,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 
 		private Control GetControl()
 		{
-			Control c=HandyObjects.Web.ControlFinder.FindControlRecursive(this.Page, this.ControlIDToToggle);
-			return c;
+			return HandyObjects.Web.ControlFinder.FindControlRecursive(this.Page, this.ControlIDToToggle);
 		}
 
 		/// <summary>
