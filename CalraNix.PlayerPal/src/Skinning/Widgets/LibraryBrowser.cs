@@ -20,7 +20,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 	/// </summary>
 	/// <example>
 	/// <code>
-	/// <CalraNix:LibraryBuilder FieldToBrowseBy="artist" OnCommand="OnLibraryBrowserCommand"/>
+	/// <CalraNix:LibraryBrowser FieldToBrowseBy="artist" OnCommand="OnLibraryBrowserCommand"/>
 	/// </code>
 	/// </example>
 	[ParseChildren(ChildrenAsProperties=true)]
