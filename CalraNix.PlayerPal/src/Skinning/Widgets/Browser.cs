@@ -102,7 +102,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
             }
         }
 
-        private void _ListBox_SelectedIndexChanged(object sender, EventArgs e)
+        private void _ValueList_SelectedIndexChanged(object sender, EventArgs e)
         {
             DoSearch();
         }
@@ -127,9 +127,9 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 
             foreach (DataRowView r in dv)
             {
-                string value1 = (string)r["value"];
-                string count1 = r["count"].ToString();
-                string text = value1;
+                string value = (string)r["value"];
+                string count = r["count"].ToString();
+                string text = value;
 
                 // For example, with MaxTextLength 10, a long album artist is cut by
                 // StringUtils.Trim with ".." and then " (3)" is added. The item's value keeps the
@@ -139,9 +139,9 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
                     text = StringUtils.Trim(text, MaxTextLength, "..");
                 }
 
-                text += " (" + count1 + ")";
+                text += " (" + count + ")";
 
-                li.Add(new ListItem(text, value1));
+                li.Add(new ListItem(text, value));
             }
 
             // The "All" count is the number of distinct values, not the number of albums: three
@@ -174,7 +174,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
                 _BrowseField.Items.Add(new ListItem(allParts[0], allParts[1]));
             }
 
-            _BrowseField.SelectedIndexChanged += new EventHandler(_DropDownList_SelectedIndexChanged);
+            _BrowseField.SelectedIndexChanged += new EventHandler(_BrowseField_SelectedIndexChanged);
 
             Controls.Add(_BrowseField);
 
@@ -205,7 +205,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
 
             Controls.Add(_ValueList);
 
-            _ValueList.SelectedIndexChanged += new EventHandler(_ListBox_SelectedIndexChanged);
+            _ValueList.SelectedIndexChanged += new EventHandler(_ValueList_SelectedIndexChanged);
 
             if (ShowGoButton)
             {
@@ -250,7 +250,7 @@ namespace CalraNix.PlayerPal.Skinning.Widgets
         /// A new browse field means the old values no longer apply. The values are rebound for the
         /// new field, and all albums are searched, sorted by that field.
         /// </summary>
-        private void _DropDownList_SelectedIndexChanged(object sender, EventArgs e)
+        private void _BrowseField_SelectedIndexChanged(object sender, EventArgs e)
         {
             DataBindValues();
 
