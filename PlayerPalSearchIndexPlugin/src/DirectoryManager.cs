@@ -125,20 +125,20 @@ namespace PlayerPalSearchIndexPlugin
                 // Check the integrity of the previously built index.
                 // This is raising some COM exception on Vista for some reason. We handle it.
 				
-                Lucene.Net.Search.IndexSearcher sw = null;
+                Lucene.Net.Search.IndexSearcher searcher = null;
                 try
                 {
-                    // Opening a searcher is the integrity test; any failure leaves sw null so the
+                    // Opening a searcher is the integrity test; any failure leaves searcher null so the
                     // folder is skipped.
-                    sw = new Lucene.Net.Search.IndexSearcher(dir);
-                    sw.Close();
+                    searcher = new Lucene.Net.Search.IndexSearcher(dir);
+                    searcher.Close();
                 }
                 catch
                 {
-                    sw = null;
+                    searcher = null;
                 }
 
-                if (sw != null)
+                if (searcher != null)
                 {
                     DateTime theTime = Directory.GetLastWriteTime(dir);
                     // Strictly greater, so on equal write times the first folder in enumeration

@@ -296,11 +296,11 @@ namespace PlayerPalSearchIndexPlugin
             for (int i = cnt - 1; i >= 0; i--)
             {
                 ITrack item = playlist[i];
-                String str = item.GetItemInfo("AcquisitionTime");
+                String acquisitionTime = item.GetItemInfo("AcquisitionTime");
 
                 try
                 {
-                    DateTime acquired = DateTime.Parse(str);
+                    DateTime acquired = DateTime.Parse(acquisitionTime);
                     if (!IsNewer(date, acquired))
                     {
                         i++;
@@ -589,12 +589,12 @@ namespace PlayerPalSearchIndexPlugin
 
         private static float GetBoost(XmlNode node)
         {
-            XmlNode node2 = node.Attributes.GetNamedItem("boost");
-            if (node2 != null)
+            XmlNode boostNode = node.Attributes.GetNamedItem("boost");
+            if (boostNode != null)
             {
                 // A boost attribute that is not a valid number throws here and fails the whole
                 // track.
-                return float.Parse(node2.Value);
+                return float.Parse(boostNode.Value);
             }
 
             return 1.0f;
@@ -776,8 +776,8 @@ namespace PlayerPalSearchIndexPlugin
 
         private void IndexUpdated(object sender, IndexUpdatedEventArgs e)
         {
-            bool success = Directory.Exists(e.path);
-            if (e.path != null && success != false)
+            bool pathExists = Directory.Exists(e.path);
+            if (e.path != null && pathExists)
             {
                 _IndexLocation = new DirectoryInfo(e.path);
                 _LastBuilt = e.built;

@@ -17,8 +17,7 @@ namespace PlayerPalSearchIndexPlugin
         {
             get
             {
-                RegistryKey k = Registry.LocalMachine;
-                return k.CreateSubKey(@"Software\PlayerPal");
+                return Registry.LocalMachine.CreateSubKey(@"Software\PlayerPal");
             }
         }
     }
