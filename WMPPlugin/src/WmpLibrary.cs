@@ -43,25 +43,19 @@ namespace WMPPlugin
         {
             // Only items whose MediaType is audio are counted as the library, so video and radio
             // entries are left out of GetAll and Count.
-            IPlaylist result = new WmpPlaylist(WmpNativePlayer.Instance.mediaCollection.getByAttribute("MediaType", "audio"));
-
-            return result;
+            return new WmpPlaylist(WmpNativePlayer.Instance.mediaCollection.getByAttribute("MediaType", "audio"));
         }
 
         public IPlaylist GetByAlbum(string albumTitle)
         {
             IWMPPlaylist byAlbum = WmpNativePlayer.Instance.getByAlbum(albumTitle);
-            IPlaylist result = new WmpPlaylist(byAlbum);
-            
-			return result;
+            return new WmpPlaylist(byAlbum);
         }
 
         public IPlaylist GetByAttribute(string attributeName, string attributeValue)
         {
             IWMPPlaylist byAttribute = WmpNativePlayer.Instance.getByAttribute(attributeName, attributeValue);
-            IPlaylist result = new WmpPlaylist(byAttribute);
-            
-			return result;
+            return new WmpPlaylist(byAttribute);
         }
 
         public IPlaylist GetByAuthor(string author)
@@ -221,11 +215,11 @@ namespace WMPPlugin
         private bool ReadAccessGranted()
         {
             IWMPSettings2 windowsSettings = (IWMPSettings2)WmpNativePlayer.Instance.settings;
-            string Mode0 = "none";
-            string CurMode = windowsSettings.mediaAccessRights.ToLower();
+            string noAccessMode = "none";
+            string currentMode = windowsSettings.mediaAccessRights.ToLower();
             // Access counts as granted when the current rights are anything other than "none";
             // otherwise the player is asked for read rights.
-            return (CurMode.CompareTo(Mode0) !=0) || windowsSettings.requestMediaAccessRights("read");
+            return (currentMode.CompareTo(noAccessMode) !=0) || windowsSettings.requestMediaAccessRights("read");
         }
 
 

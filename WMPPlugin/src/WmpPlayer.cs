@@ -119,8 +119,7 @@ namespace WMPPlugin
                 {
                     // A null value switches playback to the media-collection entry named
                     // "PlayerPal_Playlist".
-                    IWMPPlaylist p = WmpNativePlayer.Instance.mediaCollection.getByName("PlayerPal_Playlist");
-                    WmpNativePlayer.Instance.currentPlaylist = p;
+                    WmpNativePlayer.Instance.currentPlaylist = WmpNativePlayer.Instance.mediaCollection.getByName("PlayerPal_Playlist");
                 }
                 else
                 {
@@ -207,8 +206,7 @@ namespace WMPPlugin
 
         public IPlaylist MediaCollectionByName(string name)
         {
-            IPlaylist result = new WmpPlaylist(NativePlayer.mediaCollection.getByName(name));
-            return result;
+            return new WmpPlaylist(NativePlayer.mediaCollection.getByName(name));
         }
 
         #endregion

@@ -97,7 +97,7 @@ namespace WMPPlugin
 			// attribute.
 			if(whatWeWant.StartsWith("playerpal_"))
 			{
-				return ArtLocator.FindArt((IWMPMedia)NativeTrack);
+				return ArtLocator.FindArt(wmpTrack);
 			
 			}
 			
@@ -137,8 +137,7 @@ namespace WMPPlugin
                 string yearVal = wmpTrack.getItemInfo("WM/Year");
                 try
                 {
-                    int result = int.Parse(yearVal);
-                    return result;
+                    return int.Parse(yearVal);
                 }
                 catch
                 {
@@ -179,7 +178,7 @@ namespace WMPPlugin
 
         public string GetArtWorkUrl()
         {
-            return ArtLocator.FindArt((IWMPMedia)NativeTrack);
+            return ArtLocator.FindArt(wmpTrack);
             
         }
 
@@ -240,7 +239,6 @@ namespace WMPPlugin
 				
 				if(thePlaylist!=null)
 				{
-					IWMPMedia theMedis=(IWMPMedia)NativeTrack;
 					// The lock only keeps out other code that locks the same object; it does not
 					// stop the player from changing the playlist.
 					lock(thePlaylist)
@@ -249,7 +247,7 @@ namespace WMPPlugin
 						{
 							// Matched by identity, so a track that appears more than once returns
 							// its first position.
-							if (thePlaylist.get_Item(i).get_isIdentical(theMedis)==true)
+							if (thePlaylist.get_Item(i).get_isIdentical(wmpTrack)==true)
 							{
 								return i;
 							}
