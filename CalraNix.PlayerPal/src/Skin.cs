@@ -32,19 +32,19 @@ namespace CalraNix.PlayerPal
         public static string[] GetSkinNames()
         {
             string skinRoot = HttpContext.Current.Server.MapPath(RootSkinFolderName);
-            string[] tmp = Directory.GetDirectories(skinRoot);
-            string[] ary = new string[tmp.Length];
+            string[] directories = Directory.GetDirectories(skinRoot);
+            string[] folderNames = new string[directories.Length];
             int i = 0;
-            foreach (string dir in tmp)
+            foreach (string dir in directories)
             {
                 // Keeps only the last path segment of each physical directory path, which is the
                 // folder name.
-                ary[i] = Path.GetFileName(dir);
+                folderNames[i] = Path.GetFileName(dir);
                 i++;
             }
 
             string[] nonPrivate= new string[0];
-            foreach (string name in ary)
+            foreach (string name in folderNames)
             {
                 // Folders whose names start with "_" or "." are private and are not offered as
                 // skins. The kept names grow the result array one slot at a time, in directory
