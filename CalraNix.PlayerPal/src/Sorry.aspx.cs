@@ -44,9 +44,9 @@ namespace CalraNix.PlayerPal
 			furtherDetails.Text = Server.HtmlEncode(ei.FurtherDetails).Replace("\n","<br>");
 
 			// Each link control is followed by two line breaks.
-			foreach(Control literal in ei.Links)
+			foreach(Control link in ei.Links)
 			{
-				links.Controls.Add(literal);
+				links.Controls.Add(link);
 				Literal lineBreak = new Literal();
 				lineBreak.Text = "<br><br>";
 				links.Controls.Add(lineBreak);
