@@ -28,8 +28,7 @@ namespace CalraNix.PlayerPal
 
 		private System.Drawing.Image GetImage (String path)
 		{
-			System.Drawing.Image img = System.Drawing.Image.FromFile(path, true); 
-			return img;
+			return System.Drawing.Image.FromFile(path, true);
 		}
 
 		#region Web Form Designer generated code
