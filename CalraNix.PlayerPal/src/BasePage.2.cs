@@ -270,12 +270,12 @@ namespace CalraNix.PlayerPal
 			}
 
 			// Ok, now deserialize
-			string objState = ViewStateServerManager.GetViewStateSvrMgr().GetViewState(ViewStateKey);
+			string pageState = ViewStateServerManager.GetViewStateSvrMgr().GetViewState(ViewStateKey);
 
-			if (objState == null)
+			if (pageState == null)
 				return null;
 
-			return _formatter.Deserialize(objState);
+			return _formatter.Deserialize(pageState);
 		} 
 		#endregion
 		#region saveViewState
