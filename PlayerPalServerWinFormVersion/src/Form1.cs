@@ -363,7 +363,7 @@ namespace PlayerPalServerWinFormVersion
         {
             logger.ErrorException("Unhandled exception occured", e.Exception.GetBaseException());
 
-            // Never set true in the code shown, so the dialog and abort always run.
+            // Never set true, so the dialog and abort always run.
             if (!isClosing)
             {
                 string msg = "An unexpected error has occurred.  Sorry.  When you click OK the PlayerPal Server will exit.\n\n" +
@@ -418,8 +418,8 @@ namespace PlayerPalServerWinFormVersion
             }
             logger.Info("PlayerPal website path is " + path);
 
-            int serverPortNumber = int.Parse(ConfigurationSettings.AppSettings.Get("webServerPortNumber"));
-            server = new Cassini.Server(serverPortNumber, "/", path);
+            int webServerPortNumber = int.Parse(ConfigurationSettings.AppSettings.Get("webServerPortNumber"));
+            server = new Cassini.Server(webServerPortNumber, "/", path);
             server.Start();
         }
 
