@@ -25,14 +25,14 @@ namespace PlayerPalPluginSite
             _PluginFolder = AppDomain.CurrentDomain.BaseDirectory + pluginSubFolder;
         }
 
-        private void InitAppDomain(string pluginSubFolder)
+        private void InitAppDomain(string pluginFolder)
         {
             AppDomainSetup ads = new AppDomainSetup();
             ads.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
             ads.PrivateBinPath = _PluginFolder;
             ads.ApplicationName = "PlayerPal";
             ads.ShadowCopyFiles = "true";
-            ads.ShadowCopyDirectories = pluginSubFolder;
+            ads.ShadowCopyDirectories = pluginFolder;
 
             _pluginAppDomain = AppDomain.CreateDomain("Plugins", null, ads);
 
