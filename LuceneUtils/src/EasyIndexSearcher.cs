@@ -83,7 +83,7 @@ namespace LuceneUtils {
                     Document firstDoc = Doc(0);
                     // The array is sized from the document's field collection, and the loop below
                     // fills one slot per field in the same collection.
-                    string[] myFields = new string[((ICollection)firstDoc.fields).Count];
+                    string[] myFields = new string[firstDoc.fields.Count];
 
                     IEnumerable fields = firstDoc.Fields();
                     int counter = 0;

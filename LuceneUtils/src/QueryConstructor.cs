@@ -44,7 +44,7 @@ namespace LuceneUtils {
 
             // Temporary Boolean variable so we know whether or not to 
             // prepend or append the search query with the modifier
-            bool allowedToProcess = false;
+            bool insidePhrase = false;
 
             // Create a new StringBuilder to build the search query
             StringBuilder sb = new StringBuilder();
@@ -52,7 +52,7 @@ namespace LuceneUtils {
             // Loop through our string array
             foreach (string word in terms) {
                 // Apply the modifier only to words outside a quoted phrase
-                if (!allowedToProcess) {
+                if (!insidePhrase) {
                     // A word holding a quote is handled before the flag flips, so the word that
                     // opens a phrase still gets the modifier; only later words inside the phrase
                     // are left alone.
@@ -66,7 +66,7 @@ namespace LuceneUtils {
                     sb.Append(' ');
                 }
                 else {
-                    // This branch is only followed if allowedToProcess == true
+                    // This branch is only followed if insidePhrase == true
                     // I.e: while inside a quoted phrase.
                     sb.Append(word);
                     sb.Append(' ');
@@ -76,7 +76,7 @@ namespace LuceneUtils {
                 if (word.Split('"').Length % 2 == 0) {
                     // A word with an odd number of quotes opens or closes a phrase; one with two,
                     // such as "\"x\"", is a whole phrase and leaves the state as it was.
-                    allowedToProcess = !allowedToProcess;
+                    insidePhrase = !insidePhrase;
                 }
             }
 
