@@ -71,14 +71,14 @@ namespace PlayerPalPlugin.RemoteAccess
                 // Field names are taken from the first document only, so fields present only on
                 // later documents are not listed.
                 Lucene.Net.Documents.Document doc = Instance.Doc(0);
-                string[] ret = new string[doc.fields.Count];
+                string[] fieldNames = new string[doc.fields.Count];
                 foreach (Lucene.Net.Documents.Field f in doc.fields)
                 {
                     // IndexOf places each name at the position of its field object in the
                     // document's field list.
-                    ret[doc.fields.IndexOf(f)] = f.Name();
+                    fieldNames[doc.fields.IndexOf(f)] = f.Name();
                 }
-                return ret;
+                return fieldNames;
             }
 
         }

@@ -56,9 +56,7 @@ namespace PlayerPalPlugin.Search
         {
             get
             {
-                XmlNodeList nodes;
-                nodes = _settingsXml.SelectNodes("index/fields/field[@type='keyword']");
-                return nodes;
+                return _settingsXml.SelectNodes("index/fields/field[@type='keyword']");
             }
         }
 
@@ -66,9 +64,7 @@ namespace PlayerPalPlugin.Search
         {
             get
             {
-                XmlNodeList nodes;
-                nodes = _settingsXml.SelectNodes("index/fields/field[@type='text']");
-                return nodes;
+                return _settingsXml.SelectNodes("index/fields/field[@type='text']");
             }
         }
         /// <summary>

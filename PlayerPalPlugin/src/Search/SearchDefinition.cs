@@ -104,7 +104,7 @@ namespace PlayerPalPlugin.Search
             get { return asteriskQuery; }
             set { asteriskQuery = value; }
         }
-        public bool PharseSearch
+        public bool PhraseSearch
         {
             get { return pharseSearch; }
             set { pharseSearch = value; }
@@ -222,7 +222,7 @@ namespace PlayerPalPlugin.Search
                 }
 
                 // get the search terms depending on the search type
-                if (PharseSearch)
+                if (PhraseSearch)
                 {
                     value = QueryConstructor.ToPhraseQuery(value);
                 }

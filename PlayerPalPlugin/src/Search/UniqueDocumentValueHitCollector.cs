@@ -104,10 +104,10 @@ namespace PlayerPalPlugin.Search
                                 int i = 2;
                                 foreach (string additionalDataFieldName in _additionalData)
                                 {
-                                    string temp = d.Get(additionalDataFieldName);
+                                    string additionalValue = d.Get(additionalDataFieldName);
                                     // Missing or empty extra fields are stored as empty strings
                                     // rather than DBNull.
-                                    row[i] = (temp != null && temp.Length > 0 ? temp : "");
+                                    row[i] = (additionalValue != null && additionalValue.Length > 0 ? additionalValue : "");
                                     i++;
                                 }
                             }
