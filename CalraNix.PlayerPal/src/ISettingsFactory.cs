@@ -1,6 +1,0 @@
-using System.Web;
-
-public interface ISettingsFactory
-{
-	ISettings GetSettings(HttpContext context);
-}
