@@ -22,7 +22,7 @@ namespace CalraNix.PlayerPal
 	{
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			String view =  (Request.QueryString["view"]!=null)?Request.QueryString["view"].ToString():"indexview";
+			String view =  (Request.QueryString["view"]!=null)?Request.QueryString["view"]:"indexview";
 			
 			String helpFolder = PlayerPalUser.Settings.Skin.Folder + "help/";
 			if (!IsInsideFolder(helpFolder, helpFolder + view + ".htm"))
