@@ -192,7 +192,7 @@ namespace PlayerPalServerWinFormVersion
             _LogDeleter = new LogDeleter(new TimeSpan(0, 60, 0), 10); //Check logfile size once an hour.  delete if over 10MB
             // The timer fires only after its first hour, so a check is also run right away at
             // startup.
-            _LogDeleter.DelteLogIfReady(); //If restart PlayerpAl we want to do this at startup
+            _LogDeleter.DeleteLogIfReady(); //If restart PlayerpAl we want to do this at startup
             logger.Debug("Starting initialisation");
 
             this.Closing += new System.ComponentModel.CancelEventHandler(Form1_Closing);

@@ -35,13 +35,13 @@ namespace PlayerPalServerWinFormVersion
         /// </summary>
         void _CheckTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            DelteLogIfReady();
+            DeleteLogIfReady();
         }
 
         /// <summary>
         /// Check the log size, delete it if it's too big.
         /// </summary>
-        public void DelteLogIfReady()
+        public void DeleteLogIfReady()
         {
             try
             {

@@ -43,10 +43,10 @@ namespace PlayerPal.Tests
 			File.WriteAllText(log, "entry");
 			LogDeleter deleter = new LogDeleter();
 			deleter._MaxMegabytes = 1;
-			deleter.DelteLogIfReady();
+			deleter.DeleteLogIfReady();
 			Assert.True(File.Exists(log));
 			deleter._MaxMegabytes = 0;
-			deleter.DelteLogIfReady();
+			deleter.DeleteLogIfReady();
 			Assert.False(File.Exists(log));
 			Assert.Equal("entry", File.ReadAllText(last));
 		}
