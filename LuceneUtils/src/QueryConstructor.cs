@@ -17,7 +17,7 @@ namespace LuceneUtils {
         /// "+red +car".
         /// </summary>
         public static string ToAllQuery(string searchText) {
-            return ToTermModfied(searchText, "+", ModifierBehaviour.Prepend);
+            return ToTermModified(searchText, "+", ModifierBehaviour.Prepend);
         }
 
 
@@ -33,7 +33,7 @@ namespace LuceneUtils {
         /// <summary>
         /// An empty string comes back unchanged; a null string throws on the Length check.
         /// </summary>
-        private static string ToTermModfied(string searchText, string termModifier, ModifierBehaviour behaviour) {
+        private static string ToTermModified(string searchText, string termModifier, ModifierBehaviour behaviour) {
             if (searchText.Length <= 0) {
                 return searchText;
             }
@@ -86,13 +86,13 @@ namespace LuceneUtils {
 
         public static string ToFuzzyQuery(string searchText) {
             // Appends "~" to each word outside quotes, e.g. "colour" becomes "colour~".
-            return ToTermModfied(searchText, "~", ModifierBehaviour.Append);
+            return ToTermModified(searchText, "~", ModifierBehaviour.Append);
         }
 
         public static string ToAsteriskQuery(string searchText) {
             // Appends "*" to each word outside quotes, e.g. "inv" becomes "inv*", turning terms
             // into prefix matches.
-            return ToTermModfied(searchText, "*", ModifierBehaviour.Append);
+            return ToTermModified(searchText, "*", ModifierBehaviour.Append);
         }
 
         public static string ToExactPhraseQuery(string searchText) {
