@@ -711,11 +711,8 @@ namespace iTunes
 			get 
 			{ 
                 iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
-		        object foo=null;
-				foo = pane.PlayerState;
-				ITPlayerState iPane = (ITPlayerState)foo;
 
-				switch(iPane)
+				switch(pane.PlayerState)
 				{
 					case ITPlayerState.ITPlayerStatePlaying:
 						return PlayState.Playing;
