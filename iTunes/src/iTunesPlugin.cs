@@ -375,7 +375,7 @@ namespace iTunes
 				if (pane==null) 
 					return 0;
 
-				pl = (IITPlaylist )pane.LibraryPlaylist;
+				pl = pane.LibraryPlaylist;
 				tracks = pl.Tracks;
 
 				return tracks.Count;
@@ -392,9 +392,9 @@ namespace iTunes
 				if (pane==null) 
 					return null;
 
-				IITLibrarySource lib = (IITLibrarySource) pane.LibrarySource;
+				IITLibrarySource lib = pane.LibrarySource;
 
-				IITPlaylistCollection playlists = (IITPlaylistCollection) lib.Playlists;
+				IITPlaylistCollection playlists = lib.Playlists;
 				IPlaylist[] playlistArray = new IPlaylist[playlists.Count];
 
 				int i = 0;
@@ -418,7 +418,7 @@ namespace iTunes
 
 			IITLibraryPlaylist pl = null;
 
-			pl = (IITLibraryPlaylist ) pane.LibraryPlaylist;
+			pl = pane.LibraryPlaylist;
 
 			if (pane!=null) 
 				return new iTunesPlaylist(pl);
@@ -454,8 +454,8 @@ namespace iTunes
 			if (pane==null) 
 				return null;
 
-			IITLibrarySource lib = (IITLibrarySource) pane.LibrarySource;
-			playlists = (IITPlaylistCollection) lib.Playlists;
+			IITLibrarySource lib = pane.LibrarySource;
+			playlists = lib.Playlists;
 
 
 			IITPlaylist pl = playlists.get_ItemByName(name);
@@ -518,7 +518,7 @@ namespace iTunes
 
 			IITPlaylist nativePlaylist = null;
 			ITPlaylistKind kind = ITPlaylistKind.ITPlaylistKindUser;
-			nativePlaylist = (IITPlaylist)realPlaylist._NativePlaylist;
+			nativePlaylist = realPlaylist._NativePlaylist;
 
 			bool throwException = false;
 			if (nativePlaylist.Kind != kind)
@@ -541,7 +541,7 @@ namespace iTunes
 			IITTrackCollection trackCollection=null;
 
             ITPlaylistSearchField silly = ITPlaylistSearchField.ITPSFieldAlbums;// for some reason must put in field var
-			playlist = (IITPlaylist)pane.LibraryPlaylist;
+			playlist = pane.LibraryPlaylist;
 			trackCollection = playlist.Search(albumTitle, silly );
 
 			string artUrl=null;
@@ -551,7 +551,7 @@ namespace iTunes
 			// Test each hit after dumping if it is a real album name match to the searched for album
 			for (int i=1; trackCollection != null && i <= trackCollection.Count;++i)
 			{
-				IITTrack track = (IITTrack)trackCollection[i];
+				IITTrack track = trackCollection[i];
 				iTunesTrack iTrack = new iTunesTrack(track);
 				string hitAlbum = iTrack.AlbumTitle.ToLower();
 				artUrl = iTrack.GetArtWorkUrl();
@@ -858,7 +858,7 @@ namespace iTunes
 		{
             iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
 
-			IITTrack track = (IITTrack) pane.CurrentTrack;
+			IITTrack track = pane.CurrentTrack;
 
 			if (track == null)
 				return -1;
@@ -953,7 +953,7 @@ namespace iTunes
 			{
 				IITUserPlaylist userPlaylist = _NativePlaylist as IITUserPlaylist;
 
-				object urlForPlaylistParm = (object)urls;
+				object urlForPlaylistParm = urls;
 				userPlaylist.AddFiles(ref urlForPlaylistParm);
 			}
 		}
@@ -1277,7 +1277,7 @@ namespace iTunes
 				bool shuffleIsOn = false;
 
                 iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
-                IITPlaylist playlist = (IITPlaylist)iTunesPlaylist.CurrentPlaylist(pane);
+                IITPlaylist playlist = iTunesPlaylist.CurrentPlaylist(pane);
 
 				if (playlist != null)
 					shuffleIsOn = playlist.Shuffle;
@@ -1287,7 +1287,7 @@ namespace iTunes
             set
             {
                 iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
-                IITPlaylist playlist = (IITPlaylist)iTunesPlaylist.CurrentPlaylist(pane);
+                IITPlaylist playlist = iTunesPlaylist.CurrentPlaylist(pane);
 
 				if (playlist != null)
 					playlist.Shuffle = value;
