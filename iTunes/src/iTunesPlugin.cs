@@ -204,9 +204,8 @@ namespace iTunes
                 iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
 
 				System.Int32 nTime = pane.PlayerPosition; 
-				string formattedTime = nTime.ToString();
 
-				return formattedTime;
+				return nTime.ToString();
 
 			}
 		}
@@ -890,8 +889,7 @@ namespace iTunes
 				if (_NativePlaylist.Tracks == null) 
 					return 0;
 
-				int c = _NativePlaylist.Tracks.Count;
-				return c;
+				return _NativePlaylist.Tracks.Count;
 			}
 		}
 
