@@ -265,9 +265,9 @@ namespace iTunes
 			{
 				currentTrack = pane.CurrentTrack;
 			}
-			catch (Exception we)
+			catch (Exception ex)
 			{
-				logger.DebugException("Unable to play track", we);
+				logger.DebugException("Unable to play track", ex);
 				// Do nothing
 			}
 
@@ -288,9 +288,9 @@ namespace iTunes
 					}
 				}
 			}
-			catch(Exception ex2)
+			catch(Exception ex)
 			{
-				logger.ErrorException("Unable to play track", ex2);
+				logger.ErrorException("Unable to play track", ex);
 			}
 		}
 		public void PlayItem(ITrack track)
