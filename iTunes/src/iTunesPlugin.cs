@@ -16,7 +16,7 @@ namespace iTunes
 		private static iTunesAppClass _realiTunes = null;
         static NLog.Logger  logger = NLog.LogManager.GetLogger("iTunesApplicationManager");
 
-		public static bool _AutoLaunch = true;
+		public static bool _PluginsReloaded = true;
 		private bool disposed = false;
 		public iTunesApplicationManager()
 		{
@@ -24,8 +24,8 @@ namespace iTunes
 
         public static bool PluginsReloaded
         {
-            get { return _AutoLaunch; }
-            set { _AutoLaunch = value; }
+            get { return _PluginsReloaded; }
+            set { _PluginsReloaded = value; }
         }
         static bool _iTunesDisabled = false;
 		private static void _realiTunes_OnAboutToPromptUserToQuitEvent()
