@@ -195,8 +195,8 @@ namespace iTunes
         {
             get
             {
-                int count = _NativeTrack.Rating;
-                switch (count)
+                int rating = _NativeTrack.Rating;
+                switch (rating)
                 {
                     case 100:
                         return 5;
@@ -215,31 +215,31 @@ namespace iTunes
             // Only 0 to 5 are accepted; anything else throws before the track is touched.
             set
             {
-                int count = 0;
+                int rating = 0;
                 switch (value)
                 {
                     case 5:
-                        count = 100;
+                        rating = 100;
                         break;
                     case 4:
-                        count = 80;
+                        rating = 80;
                         break;
                     case 3:
-                        count = 60;
+                        rating = 60;
                         break;
                     case 2:
-                        count = 40;
+                        rating = 40;
                         break;
                     case 1:
-                        count = 20;
+                        rating = 20;
                         break;
                     case 0:
-                        count = 0;
+                        rating = 0;
                         break;
                     default:
                         throw new ArgumentOutOfRangeException("rating");
                 }
-                _NativeTrack.Rating = count;
+                _NativeTrack.Rating = rating;
             }
         }
 
