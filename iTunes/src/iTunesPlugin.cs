@@ -16,7 +16,7 @@ namespace iTunes
 		private static iTunesAppClass _realiTunes = null;
         static NLog.Logger  logger = NLog.LogManager.GetLogger("iTunesApplicationManager");
 
-		public static bool _AutoLaunch = true;
+		public static bool _PluginsReloaded = true;
 		private bool disposed = false;
 		public iTunesApplicationManager()
 		{
@@ -24,8 +24,8 @@ namespace iTunes
 
         public static bool PluginsReloaded
         {
-            get { return _AutoLaunch; }
-            set { _AutoLaunch = value; }
+            get { return _PluginsReloaded; }
+            set { _PluginsReloaded = value; }
         }
         static bool _iTunesDisabled = false;
 		private static void _realiTunes_OnAboutToPromptUserToQuitEvent()
@@ -204,9 +204,8 @@ namespace iTunes
                 iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
 
 				System.Int32 nTime = pane.PlayerPosition; 
-				string formattedTime = nTime.ToString();
 
-				return formattedTime;
+				return nTime.ToString();
 
 			}
 		}
@@ -266,9 +265,9 @@ namespace iTunes
 			{
 				currentTrack = pane.CurrentTrack;
 			}
-			catch (Exception we)
+			catch (Exception ex)
 			{
-				logger.DebugException("Unable to play track", we);
+				logger.DebugException("Unable to play track", ex);
 				// Do nothing
 			}
 
@@ -289,9 +288,9 @@ namespace iTunes
 					}
 				}
 			}
-			catch(Exception ex2)
+			catch(Exception ex)
 			{
-				logger.ErrorException("Unable to play track", ex2);
+				logger.ErrorException("Unable to play track", ex);
 			}
 		}
 		public void PlayItem(ITrack track)
@@ -375,7 +374,7 @@ namespace iTunes
 				if (pane==null) 
 					return 0;
 
-				pl = (IITPlaylist )pane.LibraryPlaylist;
+				pl = pane.LibraryPlaylist;
 				tracks = pl.Tracks;
 
 				return tracks.Count;
@@ -392,9 +391,9 @@ namespace iTunes
 				if (pane==null) 
 					return null;
 
-				IITLibrarySource lib = (IITLibrarySource) pane.LibrarySource;
+				IITLibrarySource lib = pane.LibrarySource;
 
-				IITPlaylistCollection playlists = (IITPlaylistCollection) lib.Playlists;
+				IITPlaylistCollection playlists = lib.Playlists;
 				IPlaylist[] playlistArray = new IPlaylist[playlists.Count];
 
 				int i = 0;
@@ -418,7 +417,7 @@ namespace iTunes
 
 			IITLibraryPlaylist pl = null;
 
-			pl = (IITLibraryPlaylist ) pane.LibraryPlaylist;
+			pl = pane.LibraryPlaylist;
 
 			if (pane!=null) 
 				return new iTunesPlaylist(pl);
@@ -454,8 +453,8 @@ namespace iTunes
 			if (pane==null) 
 				return null;
 
-			IITLibrarySource lib = (IITLibrarySource) pane.LibrarySource;
-			playlists = (IITPlaylistCollection) lib.Playlists;
+			IITLibrarySource lib = pane.LibrarySource;
+			playlists = lib.Playlists;
 
 
 			IITPlaylist pl = playlists.get_ItemByName(name);
@@ -518,7 +517,7 @@ namespace iTunes
 
 			IITPlaylist nativePlaylist = null;
 			ITPlaylistKind kind = ITPlaylistKind.ITPlaylistKindUser;
-			nativePlaylist = (IITPlaylist)realPlaylist._NativePlaylist;
+			nativePlaylist = realPlaylist._NativePlaylist;
 
 			bool throwException = false;
 			if (nativePlaylist.Kind != kind)
@@ -541,7 +540,7 @@ namespace iTunes
 			IITTrackCollection trackCollection=null;
 
             ITPlaylistSearchField silly = ITPlaylistSearchField.ITPSFieldAlbums;// for some reason must put in field var
-			playlist = (IITPlaylist)pane.LibraryPlaylist;
+			playlist = pane.LibraryPlaylist;
 			trackCollection = playlist.Search(albumTitle, silly );
 
 			string artUrl=null;
@@ -551,7 +550,7 @@ namespace iTunes
 			// Test each hit after dumping if it is a real album name match to the searched for album
 			for (int i=1; trackCollection != null && i <= trackCollection.Count;++i)
 			{
-				IITTrack track = (IITTrack)trackCollection[i];
+				IITTrack track = trackCollection[i];
 				iTunesTrack iTrack = new iTunesTrack(track);
 				string hitAlbum = iTrack.AlbumTitle.ToLower();
 				artUrl = iTrack.GetArtWorkUrl();
@@ -711,11 +710,8 @@ namespace iTunes
 			get 
 			{ 
                 iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
-		        object foo=null;
-				foo = pane.PlayerState;
-				ITPlayerState iPane = (ITPlayerState)foo;
 
-				switch(iPane)
+				switch(pane.PlayerState)
 				{
 					case ITPlayerState.ITPlayerStatePlaying:
 						return PlayState.Playing;
@@ -861,7 +857,7 @@ namespace iTunes
 		{
             iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
 
-			IITTrack track = (IITTrack) pane.CurrentTrack;
+			IITTrack track = pane.CurrentTrack;
 
 			if (track == null)
 				return -1;
@@ -893,8 +889,7 @@ namespace iTunes
 				if (_NativePlaylist.Tracks == null) 
 					return 0;
 
-				int c = _NativePlaylist.Tracks.Count;
-				return c;
+				return _NativePlaylist.Tracks.Count;
 			}
 		}
 
@@ -956,7 +951,7 @@ namespace iTunes
 			{
 				IITUserPlaylist userPlaylist = _NativePlaylist as IITUserPlaylist;
 
-				object urlForPlaylistParm = (object)urls;
+				object urlForPlaylistParm = urls;
 				userPlaylist.AddFiles(ref urlForPlaylistParm);
 			}
 		}
@@ -1280,7 +1275,7 @@ namespace iTunes
 				bool shuffleIsOn = false;
 
                 iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
-                IITPlaylist playlist = (IITPlaylist)iTunesPlaylist.CurrentPlaylist(pane);
+                IITPlaylist playlist = iTunesPlaylist.CurrentPlaylist(pane);
 
 				if (playlist != null)
 					shuffleIsOn = playlist.Shuffle;
@@ -1290,7 +1285,7 @@ namespace iTunes
             set
             {
                 iTunesAppClass pane = iTunesApplicationManager.GetiTunes();
-                IITPlaylist playlist = (IITPlaylist)iTunesPlaylist.CurrentPlaylist(pane);
+                IITPlaylist playlist = iTunesPlaylist.CurrentPlaylist(pane);
 
 				if (playlist != null)
 					playlist.Shuffle = value;
