@@ -121,6 +121,13 @@ namespace PlayerPal.Tests
 					catch (Exception) { } // while the plugins reload
 				}
 				Assert.NotEqual(10, volume);
+				// The reload publishes the search index after the player: let it finish before the tray stops.
+				bool indexAnswers = false;
+				for (int i = 0; i < 150 && !indexAnswers; i++)
+				{
+					try { _ = RemoteSearchIndex.Instance.Status; indexAnswers = true; }
+					catch (Exception) { Thread.Sleep(200); } // until the new index is published
+				}
 			}
 			finally
 			{
