@@ -320,8 +320,8 @@ namespace PlayerPalSearchIndexPlugin
         }
 
         /// <summary>
-        /// True if acquired is later than date, or earlier by under 9,999,999 ticks, just under one
-        /// second. For example, acquired 0.5 s before date still counts as newer.
+        /// True if acquired is later than or equal to date, or earlier by under 9,999,999 ticks, just
+        /// under one second. For example, acquired 0.5 s before date still counts as newer.
         /// </summary>
         private static bool IsNewer(DateTime date, DateTime acquired)
         {
@@ -331,7 +331,7 @@ namespace PlayerPalSearchIndexPlugin
             //  has less precision than that of DateTime.
             long tickDiff = date.Ticks - acquired.Ticks;
             System.Diagnostics.Trace.WriteLine("Tick diff = " + tickDiff.ToString());
-            if (acquired > date || ((tickDiff < 9999999) && tickDiff > 0))
+            if (acquired > date || ((tickDiff < 9999999) && tickDiff >= 0))
             {
                 return true;
             }

@@ -172,6 +172,19 @@ namespace PlayerPal.Tests
 		}
 
 		[Fact]
+		public void IncrementalBuildAddsATrackAcquiredInTheSecondTheLastBuildStarted()
+		{
+			ISearchIndex index = Built(Start());
+			ITrack track = library.Add(Path.Combine(folder, "music", "Same Second.mp3"));
+			// Both times are kept to the second, so they can be equal.
+			((LuceneSearchIndex)index).BuildStarted = DateTime.Parse(track.GetItemInfo("AcquisitionTime"));
+			Assert.True(index.BuildIncremental());
+			WaitWhileIndexing(index);
+
+			Assert.Contains("track", Values(index, "type", "titlekey", "Same Second"));
+		}
+
+		[Fact]
 		public void ABuildAskedForDuringABuildRunsAfterIt()
 		{
 			ISearchIndex index = Start();
